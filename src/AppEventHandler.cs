@@ -174,6 +174,13 @@ public class AppEventHandler : MonoBehaviour
     {
         LanguageSource source = LocalizationManager.Sources[0];
 
+        InitAchievements();
+        // A first start records the version, so only a later update shows the news.
+        if (GameData.LoadBundleVersion() == string.Empty)
+        {
+            UpdateToNewVersion();
+        }
+
         NotificationsText = new string[] {  source.GetTermTranslation("NOTIFICACIONES/NOTIFICACION_01"),
                                             source.GetTermTranslation("NOTIFICACIONES/NOTIFICACION_02"),
                                             source.GetTermTranslation("NOTIFICACIONES/NOTIFICACION_03"),

@@ -179,7 +179,7 @@ public class GUICallbacks : MonoBehaviour {
 			// Set before every store call so the purchase result is recognised as coming from an
 			// in-app buy.
 			ShopCharacter.instance.buying = true;
-			AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.noads");
+			AlleTro.Bridge.buyProduct (AppEventHandler.NoAdsId);
 		}
 	}
 	
@@ -394,7 +394,7 @@ public class GUICallbacks : MonoBehaviour {
 				int billFalta = GameController.Instance.GetSaveMeCost() - bills;
 				// Order must match ShopCharacter.buyBillsAmount, since index i links a pack id to
 				// its amount.
-				string[] productsBills = {"com.wellanorgames.dirtbikesurvival.bunchofbucks", "com.wellanorgames.dirtbikesurvival.heapofbucks", "com.wellanorgames.dirtbikesurvival.crateofbucks"};
+				string[] productsBills = {AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId};
 				// Offers the first pack, in array order, that covers the shortfall. The break
 				// leaves at most one dialog. If no pack covers it, no dialog appears and the
 				// countdown stays paused.
@@ -496,7 +496,7 @@ public class GUICallbacks : MonoBehaviour {
 		if (PatternSystem.instance.GetLoadingComplete())
 		{
 			ShopCharacter.instance.buying = true;
-			AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.doublecoins");
+			AlleTro.Bridge.buyProduct (AppEventHandler.DoubleCoinsId);
 		}
 	}
 	public void OnClickPackCoins () {
@@ -505,19 +505,19 @@ public class GUICallbacks : MonoBehaviour {
 			ShopCharacter.instance.buying = true;
 			if (UIButton.current.gameObject == GUIController.instance.buyCoinsButtons[0])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.stackofcoins");
+				AlleTro.Bridge.buyProduct (AppEventHandler.StackOfCoinsId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyCoinsButtons[1])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.pileofcoins");
+				AlleTro.Bridge.buyProduct (AppEventHandler.PileOfCoinsId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyCoinsButtons[2])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.vaultofcoins");
+				AlleTro.Bridge.buyProduct (AppEventHandler.VaultOfCoinsId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyCoinsButtons[3])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.mountainofcoins");
+				AlleTro.Bridge.buyProduct (AppEventHandler.SafeOfCoinsId);
 			}
 		}
 	}
@@ -527,19 +527,19 @@ public class GUICallbacks : MonoBehaviour {
 			ShopCharacter.instance.buying = true;
 			if (UIButton.current.gameObject == GUIController.instance.buyBillsButtons[0])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.bunchofbucks");
+				AlleTro.Bridge.buyProduct (AppEventHandler.BunchOfNutsId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyBillsButtons[1])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.heapofbucks");
+				AlleTro.Bridge.buyProduct (AppEventHandler.HeapOfNutsId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyBillsButtons[2])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.crateofbucks");
+				AlleTro.Bridge.buyProduct (AppEventHandler.CrateOfNutsId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyBillsButtons[3])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.mountainofbills");
+				AlleTro.Bridge.buyProduct (AppEventHandler.SafeOfNutsId);
 			}
 		}
 	}
@@ -550,15 +550,15 @@ public class GUICallbacks : MonoBehaviour {
 			// Banners 0 and 3 sell the same pack.
 			if (UIButton.current.gameObject == GUIController.instance.bannersBtt[0] || UIButton.current.gameObject == GUIController.instance.bannersBtt[3])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.pack_01");
+				AlleTro.Bridge.buyProduct (AppEventHandler.PackIniId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.bannersBtt[1])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.pack02");
+				AlleTro.Bridge.buyProduct (AppEventHandler.PackSkinsId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.bannersBtt[2])
 			{
-				AlleTro.Bridge.buyProduct ("com.wellanorgames.dirtbikesurvival.pack03");
+				AlleTro.Bridge.buyProduct (AppEventHandler.PackCarsId);
 			}
 		}
 	}

@@ -223,6 +223,7 @@ public class ShopCharacter : MonoBehaviour
 
     void Start()
     {
+        SetNames();
         Init();
     }
 
@@ -1840,7 +1841,7 @@ public class ShopCharacter : MonoBehaviour
         GameData.SaveUnlockAllSkins(true);
         GameData.SaveToDisk();
         SoundManager.Instance.PlayingSound("BuyClic", false, Vector3.zero);
-        bridge.logRealMoneyPurchase("PackUnlockAllSkins", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice("com.calvonia.dirtbikesurvival.pack03"));
+        bridge.logRealMoneyPurchase("PackUnlockAllSkins", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice("com.calvonia.dirtbikesurvival.pack02"));
         for (int i = 0; i < skins.Length; i++)
         {
             skins[i].isUnLock = true;
@@ -1853,7 +1854,7 @@ public class ShopCharacter : MonoBehaviour
         GameData.SaveUnlockAllCars(true);
         GameData.SaveToDisk();
         SoundManager.Instance.PlayingSound("BuyClic", false, Vector3.zero);
-        bridge.logRealMoneyPurchase("PackUnlockAllCars", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice("com.calvonia.dirtbikesurvival.pack02"));
+        bridge.logRealMoneyPurchase("PackUnlockAllCars", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice("com.calvonia.dirtbikesurvival.pack03"));
         for (int i = 0; i < players.Length; i++)
         {
             players[i].isUnLock = true;

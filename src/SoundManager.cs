@@ -516,7 +516,7 @@ public class SoundManager : MonoBehaviour
 			}
 		}
 
-		public void ChangeMusic(string newMusicName, float fadeTime)
+		public void ChangeMusic(string newMusicName, float fadeTime = 1f)
 		{
 			// The match is case-sensitive for only these two spellings, so "BOSS" or "MAIN" change
 			// nothing. Boss music restarts from the start on every boss switch; the main branch

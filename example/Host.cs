@@ -1,0 +1,136 @@
+// The host's typed commands: a button pressed, frames or seconds run, a key, an answer to the
+// open dialog, the app sent to the background and back, the device's platform and network, and
+// what the screen shows.
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public class Host
+{
+    public const string Help =
+        "press METHOD [BUTTON]  press a button: a GUICallbacks method, with the button's name where it reads it\n" +
+        "frames N | seconds S   run N frames or S seconds\n" +
+        "key Escape|Left|Right  press a key\n" +
+        "yes | no               answer the open dialog\n" +
+        "background | foreground  send the app to the background and back\n" +
+        "platform editor|android, network on|off  what the device reports\n" +
+        "show                   what the screen shows\n" +
+        "quit";
+
+    public string Execute(string line)
+    {
+        string[] words = (line ?? string.Empty).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return "Empty input: type help for the commands.";
+        string arg = words.Length > 1 ? words[1] : string.Empty;
+        switch (words[0].ToLowerInvariant())
+        {
+            case "help":
+                return Help;
+            case "press":
+                return Press(arg, words.Length > 2 ? words[2] : null);
+            case "frames":
+                int frames;
+                if (!int.TryParse(arg, out frames))
+                    return "frames takes a whole number.";
+                Engine.Run(frames);
+                return "Ran " + frames + " frames.";
+            case "seconds":
+                float seconds;
+                if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    return "seconds takes a number.";
+                Engine.RunSeconds(seconds);
+                return "Ran " + seconds.ToString(CultureInfo.InvariantCulture) + " s.";
+            case "key":
+                KeyCode key;
+                if (arg == "Escape") key = KeyCode.Escape;
+                else if (arg == "Left") key = KeyCode.LeftArrow;
+                else if (arg == "Right") key = KeyCode.RightArrow;
+                else return "key takes Escape, Left or Right.";
+                Engine.PressKey(key);
+                Engine.Step();
+                return "Pressed " + arg + ".";
+            case "yes":
+            case "no":
+                Dialog dialog = Dialog.Current;
+                if (dialog == null)
+                    return "No dialog is open.";
+                dialog.Answer(words[0].ToLowerInvariant() == "yes");
+                Engine.Step();
+                return "Answered " + words[0] + ".";
+            case "background":
+            case "foreground":
+                Engine.Broadcast("OnApplicationPause", words[0].ToLowerInvariant() == "background");
+                Engine.Step();
+                return "The app is in the " + words[0].ToLowerInvariant() + ".";
+            case "platform":
+                if (arg == "android") Application.platform = RuntimePlatform.Android;
+                else if (arg == "editor") Application.platform = RuntimePlatform.WindowsEditor;
+                else return "platform takes editor or android.";
+                return "Platform: " + Application.platform + ".";
+            case "network":
+                if (arg == "on") Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+                else if (arg == "off") Application.internetReachability = NetworkReachability.NotReachable;
+                else return "network takes on or off.";
+                return "Network: " + Application.internetReachability + ".";
+            case "show":
+                return Screen();
+            case "quit":
+                Engine.Broadcast("OnApplicationQuit");
+                Engine.QuitRequested = true;
+                return "Bye.";
+        }
+        return "Unknown command: " + words[0] + " (type help).";
+    }
+
+    // As NGUI does: UIButton.current is the pressed button while its callback runs, and a card
+    // pressed in a shop grid is first centred.
+    public string Press(string method, string buttonName)
+    {
+        MethodInfo callback = typeof(GUICallbacks).GetMethod(method ?? string.Empty, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+        if (callback == null)
+            return "No button calls " + method + ".";
+        UIButton button = null;
+        if (buttonName != null)
+        {
+            GameObject pressed = GameObject.Find(buttonName);
+            button = pressed != null ? pressed.GetComponent<UIButton>() : null;
+            if (button == null)
+                return "No button " + buttonName + " on the screen.";
+            GUIGrid grid = button.transform.parent.GetComponent<GUIGrid>();
+            if (grid != null)
+            {
+                float centre = grid.transform.parent != null ? grid.transform.parent.position.x : 0f;
+                grid.transform.position += new Vector3(centre - button.transform.position.x, 0f, 0f);
+            }
+        }
+        UIButton.current = button;
+        callback.Invoke(GUICallbacks.instance, null);
+        UIButton.current = null;
+        Engine.Step();
+        return "Pressed " + method + (buttonName != null ? " on " + buttonName : string.Empty) + ".";
+    }
+
+    // The open panels, the labels' texts and the open dialog.
+    public static string Screen()
+    {
+        StringBuilder screen = new StringBuilder("Panels:");
+        foreach (Transform t in GameScene.Ui.GetComponentsInChildren<Transform>())
+        {
+            if (t.name.StartsWith("Panel"))
+                screen.Append(' ').Append(t.name);
+        }
+        foreach (UILabel label in GameScene.Ui.GetComponentsInChildren<UILabel>())
+        {
+            if (!string.IsNullOrEmpty(label.text))
+                screen.Append("\n  ").Append(label.name).Append(": ").Append(label.text);
+        }
+        Dialog dialog = Dialog.Current;
+        if (dialog != null)
+            screen.Append("\nDialog: ").Append(dialog.Title).Append(" - ").Append(dialog.Message)
+                  .Append(" [").Append(dialog.Yes).Append(dialog.No != null ? " / " + dialog.No : string.Empty).Append(']');
+        return screen.ToString();
+    }
+}

@@ -1,0 +1,22 @@
+// The host: does the engine's part and no more. It builds and loads the scene, then reads typed
+// commands from standard input, one a line, until their end or a quit.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main()
+    {
+        GameScene.Load();
+        Host host = new Host();
+        // The first frame: the game finishes loading.
+        Engine.Step();
+        Console.WriteLine("Type help for the commands.");
+        Console.WriteLine(host.Execute("show"));
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            Console.WriteLine(host.Execute(line));
+        }
+    }
+}

@@ -1,0 +1,173 @@
+// Stand-in for the Unity engine: coroutines, yield instructions and MonoBehaviour.Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    // Runs as a nested routine: it waits a frame while keepWaiting is true.
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float until;
+        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting => Time.realtimeSinceStartup < until;
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal enum Wait { Frame, Seconds, Fixed, EndOfFrame, Coroutine }
+        internal MonoBehaviour owner;
+        internal string methodName;
+        internal IEnumerator root;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal Wait wait;
+        internal double until;
+        internal int frame, token;
+        internal bool done;
+        internal Coroutine waitingOn;
+        internal List<Coroutine> waiters;
+        internal Coroutine() { }
+    }
+
+    internal static class Scheduler
+    {
+        sealed class InvokeCall { public MonoBehaviour owner; public string name; public double due, rate; public bool cancelled; }
+
+        static readonly List<Coroutine> running = new List<Coroutine>();
+        static readonly List<InvokeCall> invokes = new List<InvokeCall>();
+
+        internal static void Clear() { running.Clear(); invokes.Clear(); }
+        internal static void Compact() { running.RemoveAll(c => c.done); invokes.RemoveAll(i => i.cancelled); }
+
+        internal static void InactiveError(MonoBehaviour mb, string what)
+            => Debug.LogError($"Coroutine '{what}' couldn't be started because the the game object '{mb.gameObject.name}' is inactive!");
+
+        // The first part runs at once, inside StartCoroutine, as Unity.
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            if (routine == null) { Debug.LogError("Coroutine couldn't be started: routine is null"); return null; }
+            if (owner.destroyed || !owner.gameObject.activeInHierarchy) { InactiveError(owner, methodName ?? routine.ToString()); return null; }
+            var co = new Coroutine { owner = owner, methodName = methodName, root = routine };
+            co.stack.Push(routine);
+            running.Add(co);
+            Advance(co);
+            return co;
+        }
+
+        static void Advance(Coroutine co)
+        {
+            while (!co.done)
+            {
+                IEnumerator top = co.stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Finish(co); Engine.ScriptException(e); return; }
+                if (co.done) return;
+                if (!more)
+                {
+                    co.stack.Pop();
+                    if (co.stack.Count == 0) { Finish(co); return; }
+                    continue;
+                }
+                object y = top.Current;
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
+                co.token++;
+                co.frame = Time.frameCount;
+                co.waitingOn = null;
+                switch (y)
+                {
+                    case WaitForSeconds w: co.wait = Coroutine.Wait.Seconds; co.until = Time.now + w.seconds; break;
+                    case WaitForFixedUpdate _: co.wait = Coroutine.Wait.Fixed; break;
+                    case WaitForEndOfFrame _: co.wait = Coroutine.Wait.EndOfFrame; break;
+                    case Coroutine other when !other.done:
+                        co.wait = Coroutine.Wait.Coroutine;
+                        co.waitingOn = other;
+                        (other.waiters ??= new List<Coroutine>()).Add(co);
+                        break;
+                    default: co.wait = Coroutine.Wait.Frame; break;   // null, 0, any other value
+                }
+                return;
+            }
+        }
+
+        // A coroutine waiting for this one goes on at once.
+        static void Finish(Coroutine co)
+        {
+            co.done = true;
+            if (co.waiters == null) return;
+            foreach (Coroutine w in co.waiters.ToArray())
+                if (!w.done && w.waitingOn == co) Advance(w);
+        }
+
+        static void ResumeWhere(Func<Coroutine, bool> ready)
+        {
+            var batch = new List<(Coroutine co, int token)>();
+            foreach (Coroutine co in running) if (!co.done && ready(co)) batch.Add((co, co.token));
+            foreach (var (co, token) in batch)
+            {
+                if (co.done || co.token != token) continue;
+                if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
+                Advance(co);
+            }
+        }
+
+        internal static void ResumeFixed() => ResumeWhere(c => c.wait == Coroutine.Wait.Fixed);
+        internal static void ResumeEndOfFrame() => ResumeWhere(c => c.wait == Coroutine.Wait.EndOfFrame);
+        internal static void ResumeAfterUpdate() => ResumeWhere(c => c.frame < Time.frameCount
+            && (c.wait == Coroutine.Wait.Frame || c.wait == Coroutine.Wait.Seconds && Time.now + 1e-7 >= c.until));
+
+        internal static void Stop(MonoBehaviour owner, Func<Coroutine, bool> which)
+        {
+            foreach (Coroutine co in running)
+                if (ReferenceEquals(co.owner, owner) && !co.done && which(co)) co.done = true;
+        }
+
+        // ---- Invoke / InvokeRepeating (scaled time; they go on while the object is inactive) ----
+        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float repeatRate)
+            => invokes.Add(new InvokeCall { owner = owner, name = name, due = Time.now + Math.Max(0f, time), rate = repeatRate });
+
+        internal static void CancelInvoke(MonoBehaviour owner, string name)
+        {
+            foreach (InvokeCall i in invokes) if (ReferenceEquals(i.owner, owner) && (name == null || i.name == name)) i.cancelled = true;
+        }
+
+        internal static bool IsInvoking(MonoBehaviour owner, string name)
+            => invokes.Exists(i => !i.cancelled && ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
+
+        internal static void RunInvokes()
+        {
+            var due = invokes.FindAll(i => !i.cancelled && i.due <= Time.now + 1e-7);
+            due.Sort((a, b) => a.due.CompareTo(b.due));
+            foreach (InvokeCall i in due)
+            {
+                if (i.cancelled) continue;
+                if (i.owner.destroyed) { i.cancelled = true; continue; }
+                if (i.rate > 0) i.due += i.rate; else i.cancelled = true;
+                if (!Engine.Call(i.owner, i.name, Array.Empty<object>()))
+                {
+                    Debug.LogError($"Trying to Invoke method: {i.owner.GetType().Name}.{i.name} couldn't be called.");
+                    i.cancelled = true;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,293 @@
+// Stand-in for the Unity engine: Object (with Unity's null semantics), GameObject, Component,
+// Behaviour, MonoBehaviour and the script attributes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId = 1;
+        readonly int instanceId = nextId++;
+        string m_Name = "";
+        internal bool destroyed;
+
+        public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
+        public int GetInstanceID() => instanceId;
+
+        static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
+        // A destroyed object compares equal to null, as in Unity.
+        public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !IsNull(o);
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
+        public override int GetHashCode() => instanceId;
+        public override string ToString() => $"{name} ({GetType().FullName})";
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+            => (T)Cloner.Instantiate(original, null, false, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+            => (T)Cloner.Instantiate(original, parent, true, position, rotation);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object
+            => (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
+        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+            => Cloner.Instantiate(original, null, false, position, rotation);
+
+        internal virtual Object CloneAsset() { var c = (Object)MemberwiseClone(); c.m_Name = m_Name + "(Clone)"; return c; }
+
+        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+        public static void DontDestroyOnLoad(Object target) { }
+
+        public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object
+        {
+            foreach (Object o in Engine.FindObjects(typeof(T), includeInactive)) return (T)o;
+            return null;
+        }
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
+            => Engine.FindObjects(typeof(T), includeInactive).ConvertAll(o => (T)o).ToArray();
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (Object o in Engine.FindObjects(type, false)) return o;
+            return null;
+        }
+
+        public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
+    }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool isPrefabRoot;
+        bool m_Active = true;
+        Transform m_Transform;
+
+        public string tag = "Untagged";
+        public int layer;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            m_Transform = new Transform();
+            m_Transform.Attach(this);
+            this.components.Add(m_Transform);
+            Engine.Register(this);
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        public Transform transform => m_Transform;
+        public GameObject gameObject => this;
+        public bool activeSelf => m_Active;
+        public bool activeInHierarchy => !destroyed && m_Active && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
+        internal bool IsPrefab => m_Transform.root.gameObject.isPrefabRoot;
+        internal void SetActiveSilently(bool value) { m_Active = value; }
+
+        public void SetActive(bool value)
+        {
+            if (destroyed || m_Active == value) return;
+            m_Active = value;
+            Engine.Refresh(this);
+        }
+
+        public bool CompareTag(string t) => tag == t;
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type)
+        {
+            Component c = AddComponentSilently(type);
+            if (c != null) Engine.RefreshComponent(c);
+            return c;
+        }
+
+        internal Component AddComponentSilently(Type type)
+        {
+            if (type == typeof(Transform)) return null;
+            Component c;
+            try { c = (Component)Activator.CreateInstance(type, true); }
+            catch (Exception e) { Debug.LogError($"AddComponent {type.Name} failed: {(e.InnerException ?? e).Message}"); return null; }
+            c.Attach(this);
+            components.Add(c);
+            Engine.Register(c);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public T[] GetComponents<T>() { var r = new List<T>(); Collect(r, false, true); return r.ToArray(); }
+        public Component[] GetComponents(Type type) => components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            var r = new List<T>(); Collect(r, includeInactive, false, true); return r.Count > 0 ? r[0] : default;
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var r = new List<T>(); Collect(r, includeInactive, false); return r.ToArray(); }
+
+        public T GetComponentInParent<T>(bool includeInactive = false)
+        {
+            for (Transform t = m_Transform; t != null; t = t.parent)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                T c = t.gameObject.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return default;
+        }
+
+        // Depth first, this object first; inactive objects are skipped unless includeInactive.
+        void Collect<T>(List<T> result, bool includeInactive, bool selfOnly, bool firstOnly = false)
+        {
+            if (!selfOnly && !includeInactive && !activeInHierarchy) return;
+            foreach (Component c in components)
+                if (!c.destroyed && c is T t) { result.Add(t); if (firstOnly) return; }
+            if (selfOnly) return;
+            foreach (Transform child in m_Transform)
+            {
+                child.gameObject.Collect(result, includeInactive, false, firstOnly);
+                if (firstOnly && result.Count > 0) return;
+            }
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!Engine.SendToObject(this, methodName, value == null ? Array.Empty<object>() : new[] { value }, false)
+                && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError($"SendMessage {methodName} has no receiver!");
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+                foreach (GameObject go in Engine.SceneObjects(false))
+                    if (go.transform.parent == null && go.name == parts[0])
+                    {
+                        Transform t = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
+                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                    }
+                return null;
+            }
+            foreach (GameObject go in Engine.SceneObjects(false)) if (go.name == name) return go;
+            return null;
+        }
+    }
+
+    public class Component : Object
+    {
+        GameObject m_GameObject;
+        internal bool engineLive;
+
+        internal void Attach(GameObject go) { m_GameObject = go; }
+
+        public GameObject gameObject => m_GameObject;
+        public Transform transform => m_GameObject?.transform;
+        public override string name { get => m_GameObject != null ? m_GameObject.name : base.name; set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
+        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
+        public bool CompareTag(string t) => m_GameObject.tag == t;
+
+        // Engine-side reaction when the component starts / stops being live in the scene
+        // (audio playOnAwake, particle systems, ...).
+        internal virtual bool WantsLive => true;
+        internal virtual void EngineEnable() { }
+        internal virtual void EngineDisable() { }
+        internal virtual void EngineFrame() { }
+
+        public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
+        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, options);
+    }
+
+    public class Behaviour : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get => m_Enabled;
+            set { if (m_Enabled == value) return; m_Enabled = value; if (gameObject != null) Engine.RefreshComponent(this); }
+        }
+
+        public bool isActiveAndEnabled => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
+        internal override bool WantsLive => m_Enabled;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awakeCalled, onEnableCalled, startCalled;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            object[] args = value == null ? Array.Empty<object>() : new[] { value };
+            var m = Engine.FindMethod(GetType(), methodName, args);
+            if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
+            if (!gameObject.activeInHierarchy) { Scheduler.InactiveError(this, methodName); return null; }
+            IEnumerator routine = Engine.Invoke(this, m, args) as IEnumerator;
+            return routine == null ? null : Scheduler.Start(this, routine, methodName);
+        }
+
+        public void StopCoroutine(string methodName) => Scheduler.Stop(this, c => c.methodName == methodName);
+        public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, c => c.root == routine);
+        public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, c => c == routine);
+        public void StopAllCoroutines() => Scheduler.Stop(this, c => true);
+
+        public void Invoke(string methodName, float time) => Scheduler.AddInvoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => Scheduler.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
+        public bool IsInvoking() => Scheduler.IsInvoking(this, null);
+        public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    // ---- Script attributes (editor information; nothing reads them here) ----
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type t0) { m_Type0 = t0; }
+        public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
+        public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+}

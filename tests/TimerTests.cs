@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using AlleTro.Timer;
+using UnityEngine;
+using Xunit;
+
+// Job 26: timers, through TimerManager as the game's scripts use it.
+public class TimerTests
+{
+    [Fact]
+    public void TimersFireOnTimeRepeatAndFreezeWhileThePlayerIsNotRunning()
+    {
+        Play.Start();
+        List<string> fired = new List<string>();
+        Component owner = GameController.Instance, other = GameAttribute.gameAttribute;
+        TimerManager.Instance.AddTimer(0.5f, () => fired.Add("once"), owner);
+        TimerManager.Instance.AddTimer(0.5f, () => fired.Add("periodic"), owner, true);
+        TimerManager.Instance.AddTimer(0.5f, () => fired.Add("other"), other, true);
+
+        // On the menu the player is not running: nothing advances.
+        Engine.RunSeconds(2f);
+        Assert.Empty(fired);
+
+        Play.Press("OnClickPlay");
+        Engine.RunSeconds(1.01f);
+        Assert.Equal(new[] { "once", "periodic", "other", "periodic", "other" }, fired);
+
+        TimerManager.Instance.RemoveAllTimersFrom(owner);
+        fired.Clear();
+        Engine.RunSeconds(1.01f);
+        Assert.Equal(new[] { "other", "other" }, fired);
+    }
+}
