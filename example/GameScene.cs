@@ -36,10 +36,12 @@ public static class GameScene
         "panelReward: rewardName rewardAmount rewardSprite",
     };
 
-    // A new world with the scene loaded; progress is read from the PlayerPrefs file.
-    public static void Load()
+    // A new world with the scene loaded; progress is read from the PlayerPrefs file. The platform
+    // is the one the device reports from the start (the scripts read it in Awake).
+    public static void Load(RuntimePlatform platform = RuntimePlatform.WindowsEditor)
     {
         Engine.Reset();
+        Application.platform = platform;
         Bridge.ResetForTest();
         Dialog.ResetForTest();
         UniRate.ResetForTest();
@@ -83,12 +85,15 @@ public static class GameScene
         SoundManager sound = Make<SoundManager>("SoundManager");
         sound.mainGameplay = new AudioMixerSnapshot("MainGameplay");
         sound.bossGameplay = new AudioMixerSnapshot("BossGameplay");
+        // The mixer starts in its start snapshot, the main one.
+        sound.mainGameplay.TransitionTo(0f);
         foreach (FieldInfo field in typeof(SoundManager).GetFields())
         {
             if (field.FieldType == typeof(AudioSource))
             {
                 AudioSource source = Child(sound.gameObject, field.Name).AddComponent<AudioSource>();
                 source.clip = new AudioClip(field.Name, 2f);
+                source.playOnAwake = false;
                 field.SetValue(sound, source);
             }
         }

@@ -113,7 +113,8 @@ public class Host
         return "Pressed " + method + (buttonName != null ? " on " + buttonName : string.Empty) + ".";
     }
 
-    // The open panels, the labels' texts and the open dialog.
+    // The open panels, the labels' texts (prices with their icons), the lit upgrade bars, the disabled
+    // buttons and the open dialog.
     public static string Screen()
     {
         StringBuilder screen = new StringBuilder("Panels:");
@@ -125,12 +126,69 @@ public class Host
         foreach (UILabel label in GameScene.Ui.GetComponentsInChildren<UILabel>())
         {
             if (!string.IsNullOrEmpty(label.text))
-                screen.Append("\n  ").Append(label.name).Append(": ").Append(label.text);
+                screen.Append("\n  ").Append(label.name).Append(": ").Append(label.text).Append(Beside(label));
         }
+        GUIController gui = GUIController.instance;
+        if (gui.IsPanelUpgrades())
+            screen.Append("\n  Bars lit: nitro ").Append(Lit(gui.nitroBars)).Append(", magnet ").Append(Lit(gui.magnetBars)).Append(", multiplier ").Append(Lit(gui.multBars));
+        foreach (UIButton button in GameScene.Ui.GetComponentsInChildren<UIButton>())
+        {
+            if (!button.isEnabled)
+                screen.Append("\n  ").Append(button.name).Append(": disabled");
+        }
+        if (GameController.Instance.IsPlaying())
+            screen.Append('\n').Append(Road());
         Dialog dialog = Dialog.Current;
         if (dialog != null)
             screen.Append("\nDialog: ").Append(dialog.Title).Append(" - ").Append(dialog.Message)
                   .Append(" [").Append(dialog.Yes).Append(dialog.No != null ? " / " + dialog.No : string.Empty).Append(']');
         return screen.ToString();
+    }
+
+    // What the screen shows beside a price: its coin or buck icon, and the look of the card it is on.
+    static string Beside(UILabel label)
+    {
+        string beside = string.Empty;
+        Transform parent = label.transform.parent;
+        if (!label.name.EndsWith("Price"))
+            return beside;
+        foreach (string icon in new string[] { "Coin", "Bill" })
+        {
+            Transform sprite = parent.Find(label.name.Replace("Price", icon + "Price"));
+            if (sprite != null && sprite.gameObject.activeSelf)
+                beside += icon == "Coin" ? " (coins)" : " (bucks)";
+        }
+        UIButton card = parent.GetComponent<UIButton>();
+        return card != null && card.normalSprite != null ? beside + " [" + card.normalSprite + "]" : beside;
+    }
+
+    static string Lit(GameObject[] bars)
+    {
+        int lit = 0;
+        foreach (GameObject bar in bars)
+            lit += bar.activeSelf ? 1 : 0;
+        return lit + "/" + bars.Length;
+    }
+
+    // In a run, the road ahead as the 3D view shows it: the bike's lane, a boss and the bombs.
+    static string Road()
+    {
+        Transform player = GameController.Instance.GetPlayerController().transform;
+        StringBuilder road = new StringBuilder("Road: you in the ").Append(Lane(player)).Append(" lane");
+        BossBehaviour boss = BossManager.Instance.SelectedBoss;
+        if (boss != null)
+            road.Append("; ").Append(boss.name.Replace("(Clone)", string.Empty)).Append(" over the ").Append(Lane(boss.transform)).Append(" lane, ")
+                .Append(Mathf.RoundToInt(boss.transform.position.z - player.position.z)).Append(" ahead");
+        foreach (Bomb bomb in UnityEngine.Object.FindObjectsOfType<Bomb>())
+            if (bomb.transform.parent == null && bomb.model.activeSelf && bomb.transform.position.z > player.position.z - 1f)
+                road.Append("; a bomb ").Append(bomb.transform.position.y > 0f ? "falling on" : "on").Append(" the ").Append(Lane(bomb.transform))
+                    .Append(" lane, ").Append(Mathf.RoundToInt(bomb.transform.position.z - player.position.z)).Append(" ahead");
+        return road.ToString();
+    }
+
+    static string Lane(Transform t)
+    {
+        int lane = Mathf.Clamp(Mathf.RoundToInt(t.position.x / GameController.Instance.GetSizeLaneX()) + 1, 0, 2);
+        return new string[] { "left", "middle", "right" }[lane];
     }
 }

@@ -5,9 +5,11 @@ using UnityEngine;
 
 public static class Program
 {
-    public static void Main()
+    // "android" as the first argument starts the game on an Android device (the scripts read the
+    // platform when the scene loads); otherwise in the editor.
+    public static void Main(string[] args)
     {
-        GameScene.Load();
+        GameScene.Load(args.Length > 0 && args[0] == "android" ? RuntimePlatform.Android : RuntimePlatform.WindowsEditor);
         Host host = new Host();
         // The first frame: the game finishes loading.
         Engine.Step();

@@ -116,6 +116,9 @@ public class BossManager : MonoBehaviour
         TimerManager.Instance.RemoveAllTimersFrom( this );
         bossAppearances = 0;
         SoundManager.Instance.ChangeMusic( "MainMusic" );
+        // A run left during a fight: the boss's timers and perception are stopped before it is parked.
+        if( selectedBoss != null )
+            selectedBoss.AbortBehaviour();
         resetSelectedBoss();
         timeSinceLastBossAppearance = 0f;
     }

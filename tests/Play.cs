@@ -8,14 +8,20 @@ using UnityEngine;
 
 public static class Play
 {
-    public static void Start(bool firstFrame = true)
+    public static void Start(bool firstFrame = true, RuntimePlatform platform = RuntimePlatform.WindowsEditor)
     {
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests.prefs");
         File.Delete(PlayerPrefs.FilePath);
+        Restart(firstFrame, platform);
+    }
+
+    // The game started again over the progress saved to disk so far.
+    public static void Restart(bool firstFrame = true, RuntimePlatform platform = RuntimePlatform.WindowsEditor)
+    {
         // The billing listeners are added once per process, as on the phone; a new scene needs them again.
         typeof(AppEventHandler).GetField("listnersAddedBilling", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Engine.ThrowOnScriptException = true;
-        GameScene.Load();
+        GameScene.Load(platform);
         if (firstFrame)
             Engine.Step();
     }
