@@ -16,28 +16,11 @@ namespace UnityEngine
     public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    // Runs as a nested routine: it waits a frame while keepWaiting is true.
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal enum Wait { Frame, Seconds, Fixed, EndOfFrame, Coroutine }
         internal MonoBehaviour owner;
         internal string methodName;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Wait wait;
         internal double until;
@@ -66,7 +49,7 @@ namespace UnityEngine
         {
             if (routine == null) { Debug.LogError("Coroutine couldn't be started: routine is null"); return null; }
             if (owner.destroyed || !owner.gameObject.activeInHierarchy) { InactiveError(owner, methodName ?? routine.ToString()); return null; }
-            var co = new Coroutine { owner = owner, methodName = methodName, root = routine };
+            var co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             running.Add(co);
             Advance(co);
@@ -149,9 +132,6 @@ namespace UnityEngine
         {
             foreach (InvokeCall i in invokes) if (ReferenceEquals(i.owner, owner) && (name == null || i.name == name)) i.cancelled = true;
         }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-            => invokes.Exists(i => !i.cancelled && ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
 
         internal static void RunInvokes()
         {

@@ -21,7 +21,6 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();
         static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         static readonly List<(Object obj, double at)> destroyQueue = new List<(Object, double)>();
-        static bool inStep;
 
         internal static void Register(GameObject go) => objects.Add(go);
         internal static void Register(Component c) => components.Add(c);
@@ -43,13 +42,11 @@ namespace UnityEngine
             Physics.Clear();
             Time.Clear();
             Loaded = false;
-            inStep = false;
             QuitRequested = false;
             Application.Clear();
             AudioListener.pause = false;
             AudioListener.volume = 1f;
             Audio.AudioMixerSnapshot.Current = null;
-            AndroidJavaObject.Calls.Clear();
             Random.InitState(Seed);
             PlayerPrefs.Reload();
         }
@@ -92,7 +89,6 @@ namespace UnityEngine
         public static void Step()
         {
             if (!Loaded) LoadScene();
-            inStep = true;
             try
             {
                 Input.keys.Clear();
@@ -122,7 +118,6 @@ namespace UnityEngine
                 components.RemoveAll(c => c.destroyed);
                 objects.RemoveAll(g => g.destroyed);
                 Scheduler.Compact();
-                inStep = false;
             }
         }
 
@@ -180,13 +175,6 @@ namespace UnityEngine
         }
 
         // ---- Destruction ----
-        internal static void Destroy(Object obj, float t)
-        {
-            if (obj == null) return;
-            if (!inStep && t <= 0f) DestroyNow(obj);
-            else destroyQueue.Add((obj, Time.now + Math.Max(0f, t)));
-        }
-
         internal static void DestroyNow(Object obj)
         {
             if (ReferenceEquals(obj, null) || obj.destroyed) return;
@@ -331,19 +319,13 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double now, unscaledNow;
+        internal static double now;
         static float dt, udt, scale = 1f;
 
         public static float time => (float)now;
         public static float deltaTime => dt;
-        public static float fixedDeltaTime { get; set; } = 0.02f;   // a setting only: one fixed step a frame
-        public static float fixedTime => (float)now;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
         public static float unscaledDeltaTime => udt;
-        public static float unscaledTime => (float)unscaledNow;
-        public static float realtimeSinceStartup => (float)unscaledNow;
-        public static float timeSinceLevelLoad => (float)now;
-        public static float smoothDeltaTime => dt;
         public static int frameCount { get; private set; }
 
         // Exact decimal value of a float setting (0.02f counts as 0.02), so that sums stay round.
@@ -351,11 +333,10 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            now = unscaledNow = 0;
+            now = 0;
             dt = udt = 0f;
             scale = 1f;
             frameCount = 0;
-            fixedDeltaTime = 0.02f;
         }
 
         internal static void BeginFrame(float frameTime)
@@ -364,7 +345,6 @@ namespace UnityEngine
             udt = frameTime;
             dt = frameTime * scale;
             now += D(frameTime) * D(scale);
-            unscaledNow += D(frameTime);
         }
     }
 
@@ -375,25 +355,10 @@ namespace UnityEngine
         // A key pressed by the host is down, held and released during the next frame.
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
-        public static bool anyKey => keys.Count > 0;
-        public static bool anyKeyDown => keys.Count > 0;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, Menu = 319,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+        Escape = 27, RightArrow = 275, LeftArrow = 276,
     }
 }

@@ -12,19 +12,9 @@ namespace UnityEngine
     public struct LayerMask
     {
         [SerializeField] int m_Mask;
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
-        public int value { get => m_Mask; set => m_Mask = value; }
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
-        public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 
     [Serializable]
@@ -32,13 +22,8 @@ namespace UnityEngine
     {
         [SerializeField] Vector3 m_Center, m_Extents;
         public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
         public Vector3 min => m_Center - m_Extents;
         public Vector3 max => m_Center + m_Extents;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-        public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
         public override string ToString() => $"Center: {m_Center}, Extents: {m_Extents}";
     }
 
@@ -46,29 +31,18 @@ namespace UnityEngine
     {
         Vector3 m_Origin, m_Direction;
         public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-        public Vector3 origin { get => m_Origin; set => m_Origin = value; }
-        public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
-        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+        public Vector3 origin { get => m_Origin; }
+        public Vector3 direction { get => m_Direction; }
         public override string ToString() => $"Origin: {m_Origin}, Dir: {m_Direction}";
     }
 
-    public struct RaycastHit
-    {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public Collider collider { get; internal set; }
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
-    }
+    public struct RaycastHit { }
 
     public class Collider : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] bool m_IsTrigger;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public Rigidbody attachedRigidbody
         {
             get { for (Transform t = transform; t != null; t = t.parent) { var rb = t.gameObject.GetComponent<Rigidbody>(); if (rb != null) return rb; } return null; }
@@ -98,7 +72,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         [SerializeField] float m_Mass = 1f;
-        [SerializeField] float m_Drag;
         [SerializeField] float m_AngularDrag = 0.05f;
         [SerializeField] bool m_UseGravity = true;
         [SerializeField] bool m_IsKinematic;
@@ -106,14 +79,9 @@ namespace UnityEngine
 
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public float maxAngularVelocity { get; set; } = 7f;
-        public float mass { get => m_Mass; set => m_Mass = Math.Max(1e-7f, value); }
-        public float drag { get => m_Drag; set => m_Drag = value; }
-        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = value; }
+        public float maxAngularVelocity { get; } = 7f;
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         // Force / Acceleration act over the next physics step; Impulse / VelocityChange at once.
         // Force and Impulse are divided by the mass (for torque the mass stands in for the inertia).
@@ -128,8 +96,6 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: velocity += force; break;
             }
         }
-
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
@@ -154,7 +120,6 @@ namespace UnityEngine
             pendingAcceleration = pendingAngularAcceleration = Vector3.zero;
             if (m_IsKinematic) return;
             Vector3 v = velocity + acc * dt + (m_UseGravity ? Physics.gravity * dt : Vector3.zero);
-            v *= Math.Max(0f, 1f - m_Drag * dt);
             velocity = v;
             Vector3 w = ClampSpin((angularVelocity + angAcc * dt) * Math.Max(0f, 1f - m_AngularDrag * dt));
             angularVelocity = w;
@@ -168,7 +133,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         static readonly Dictionary<(int, int), (Collider, Collider)> overlapping = new Dictionary<(int, int), (Collider, Collider)>();
@@ -235,13 +199,6 @@ namespace UnityEngine
             if (rb != null && rb.gameObject != self.gameObject) Engine.SendToObject(rb.gameObject, message, new object[] { other }, false);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => Raycast(ray, out _, maxDistance, layerMask);
-
         // Nearest box on the mask's layers; a box the ray starts inside is not hit (as PhysX).
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -251,20 +208,18 @@ namespace UnityEngine
             foreach (Collider c in ActiveColliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (SlabTest(ray, c.bounds, out float dist, out Vector3 normal) && dist <= best)
+                if (SlabTest(ray, c.bounds, out float dist) && dist <= best)
                 {
                     best = dist;
                     hit = true;
-                    hitInfo = new RaycastHit { collider = c, distance = dist, point = ray.GetPoint(dist), normal = normal };
                 }
             }
             return hit;
         }
 
-        static bool SlabTest(Ray ray, Bounds b, out float distance, out Vector3 normal)
+        static bool SlabTest(Ray ray, Bounds b, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;
             int axis = -1;
             Vector3 o = ray.origin, d = ray.direction, min = b.min, max = b.max;
@@ -283,7 +238,6 @@ namespace UnityEngine
             }
             if (axis < 0 || tNear < 0f) return false;
             distance = tNear;
-            normal[axis] = d[axis] > 0 ? -1f : 1f;
             return true;
         }
     }

@@ -59,7 +59,6 @@ namespace AlleTro
         static readonly List<string> purchased = new List<string>();
         static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
         static readonly HashSet<string> interstitialAds = new HashSet<string>();
-        static readonly HashSet<string> videoAds = new HashSet<string>();
         static readonly HashSet<string> incentivizedAds = new HashSet<string>();
 
         // The native side's answers, each due on a frame after the one it was given in.
@@ -150,7 +149,6 @@ namespace AlleTro
             purchased.Clear();
             prices.Clear();
             interstitialAds.Clear();
-            videoAds.Clear();
             incentivizedAds.Clear();
             answers.Clear();
             OnTransactionComplete = null;
@@ -277,7 +275,6 @@ namespace AlleTro
         public static void fetchHZVideoAd(string tag)
         {
             Record(true, "fetchHZVideoAd", tag);
-            videoAds.Add(tag);
         }
 
         public static void fetchHZIncentivizedAd(string tag)

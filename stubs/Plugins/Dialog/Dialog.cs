@@ -17,7 +17,6 @@ public class Dialog
     public string Message { get; private set; }
     public string Yes { get; private set; }   // the buttons' texts; a plain message has "OK" only
     public string No { get; private set; }
-    public bool IsOpen { get { return open.Contains(this); } }
 
     // The user's answer: true for yes / OK, false for no / back.
     public event Action<bool> OnComplete;

@@ -28,11 +28,6 @@ namespace Parse
             set { values[key] = value; }
         }
 
-        public bool ContainsKey(string key)
-        {
-            return values.ContainsKey(key);
-        }
-
         // The value under key as a T (numbers convert); a missing key throws KeyNotFoundException.
         public T Get<T>(string key)
         {
