@@ -31,11 +31,6 @@ public class EnemyPerception : MonoBehaviour
         get { return minimunDistanceToPlayer; }
     }
 
-    public float MaximunDistanceToPlayer
-    {
-        get { return maximunDistanceToPlayer; }
-    }
-
     public float DistanceToPlayer
     {
         get { return transform.position.z - GameController.Instance.GetPlayerController().transform.position.z; }

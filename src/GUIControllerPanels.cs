@@ -93,7 +93,6 @@ public partial class GUIController : MonoBehaviour
 
 		bool resuming = false;
 		float resumeTimeLeft;
-		GameObject rewardFrom;
 		#endregion
 
 		void Awake ()
@@ -251,7 +250,7 @@ public partial class GUIController : MonoBehaviour
 				Invoke ("ClosePanelWait", waitTime);
 		}
 
-		public void ClosePanelWait ()
+		void ClosePanelWait ()
 		{
 				panelWait.SetActive (false);
 		}
@@ -451,16 +450,9 @@ public partial class GUIController : MonoBehaviour
 		#endregion
 
 		#region PANEL_REWARD
-		// The box is opened here (UseBox adds what came out); closing the panel goes back to the
-		// panel it was opened from.
+		// The box is opened here (UseBox adds what came out).
 		public void OpenPanelReward (RewardType type)
 		{
-				rewardFrom = null;
-				foreach (GameObject panel in TopPanels ()) {
-						if (panel.activeSelf && panel != panelReward) {
-								rewardFrom = panel;
-						}
-				}
 				HideAll ();
 				panelReward.SetActive (true);
 				if (type == RewardType.Box) {
@@ -479,16 +471,6 @@ public partial class GUIController : MonoBehaviour
 				}
 				UpdateTotals ();
 				bridge.logScreenGoogleAnalytics ("Reward");
-		}
-
-		public void ClosePanelReward ()
-		{
-				if (rewardFrom == null) {
-						OpenPanelIni ();
-				} else {
-						HideAll ();
-						rewardFrom.SetActive (true);
-				}
 		}
 		#endregion
 

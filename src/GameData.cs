@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// The saved progress and settings: one Load / Save pair per value over PlayerPrefs (bools kept as
-/// 0 / 1, times as UTC ticks in a string). SaveToDisk writes them.
+/// The saved progress and settings: a Load per value over PlayerPrefs and a Save where the game
+/// writes it (bools kept as 0 / 1, times as UTC ticks in a string). SaveToDisk writes them.
 /// </summary>
 public static class GameData
 {
@@ -132,13 +132,9 @@ public static class GameData
 
     // CROSS PROMOTION
     public static string LoadNameIconUpCrossPromotion() { return PlayerPrefs.GetString("NameIconUpCrossPromotion", "Moto Race"); }
-    public static void SaveNameIconUpCrossPromotion(string name) { PlayerPrefs.SetString("NameIconUpCrossPromotion", name); }
     public static string LoadUrlIconUpCrossPromotion() { return PlayerPrefs.GetString("UrlIconUpCrossPromotion", "com.example.motorace"); }
-    public static void SaveUrlIconUpCrossPromotion(string url) { PlayerPrefs.SetString("UrlIconUpCrossPromotion", url); }
     public static string LoadNameIconDownCrossPromotion() { return PlayerPrefs.GetString("NameIconDownCrossPromotion", "City Rush"); }
-    public static void SaveNameIconDownCrossPromotion(string name) { PlayerPrefs.SetString("NameIconDownCrossPromotion", name); }
     public static string LoadUrlIconDownCrossPromotion() { return PlayerPrefs.GetString("UrlIconDownCrossPromotion", "com.example.cityrush"); }
-    public static void SaveUrlIconDownCrossPromotion(string url) { PlayerPrefs.SetString("UrlIconDownCrossPromotion", url); }
 
     // SIGN-IN AND LEADERBOARD
     public static bool LoadShowingLeaderboard() { return GetBool("ShowingLeaderboard", false); }

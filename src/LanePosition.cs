@@ -14,7 +14,7 @@ public class LanePosition
     //	------------------------------------------------------------------------------------------
 
 
-    public LanePosition( float centralLanePosition )
+    private LanePosition( float centralLanePosition )
     {
         this.centralLanePosition = centralLanePosition;
     }

@@ -11,7 +11,7 @@ public class PatternSystem : MonoBehaviour
 
     bool loadingComplete = false;
 
-    public bool IsMakingComplexPattern { get; set; }
+    public bool IsMakingComplexPattern { get; }
 
     public bool ShouldInstantiateItems { get; set; } = true;
 

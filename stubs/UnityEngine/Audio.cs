@@ -24,7 +24,7 @@ namespace UnityEngine
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_PlayOnAwake = true;
         bool playing, paused;
-        float position, delay, oneShotLeft;
+        float position;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
@@ -32,7 +32,7 @@ namespace UnityEngine
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public float time { get => position; }
         // As Unity: false without a clip, while paused, or once a non-looping clip has ended.
-        public bool isPlaying => playing && !paused || oneShotLeft > 0f;
+        public bool isPlaying => playing && !paused;
 
         // Recording for tests: how many times Play was accepted.
         public int PlayCount { get; private set; }
@@ -51,10 +51,9 @@ namespace UnityEngine
             playing = m_Clip != null;
             paused = false;
             position = 0f;
-            delay = 0f;
         }
 
-        public void Stop() { playing = paused = false; position = delay = oneShotLeft = 0f; }
+        public void Stop() { playing = paused = false; position = 0f; }
         public void Pause() { if (playing) paused = true; }
 
         internal override void EngineEnable() { if (m_PlayOnAwake && m_Clip != null) Play(); }
@@ -63,9 +62,7 @@ namespace UnityEngine
         {
             if (AudioListener.pause) return;
             float dt = Time.unscaledDeltaTime;
-            if (oneShotLeft > 0f) oneShotLeft = Math.Max(0f, oneShotLeft - dt);
             if (!playing || paused) return;
-            if (delay > 0f) { delay -= dt; return; }
             position += dt * Math.Abs(m_Pitch);
             if (m_Clip != null && position >= m_Clip.length) { playing = false; position = 0f; }
         }

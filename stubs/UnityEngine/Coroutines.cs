@@ -33,7 +33,7 @@ namespace UnityEngine
 
     internal static class Scheduler
     {
-        sealed class InvokeCall { public MonoBehaviour owner; public string name; public double due, rate; public bool cancelled; }
+        sealed class InvokeCall { public MonoBehaviour owner; public string name; public double due; public bool cancelled; }
 
         static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<InvokeCall> invokes = new List<InvokeCall>();
@@ -124,14 +124,9 @@ namespace UnityEngine
                 if (ReferenceEquals(co.owner, owner) && !co.done && which(co)) co.done = true;
         }
 
-        // ---- Invoke / InvokeRepeating (scaled time; they go on while the object is inactive) ----
-        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float repeatRate)
-            => invokes.Add(new InvokeCall { owner = owner, name = name, due = Time.now + Math.Max(0f, time), rate = repeatRate });
-
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
-        {
-            foreach (InvokeCall i in invokes) if (ReferenceEquals(i.owner, owner) && (name == null || i.name == name)) i.cancelled = true;
-        }
+        // ---- Invoke (scaled time; it goes on while the object is inactive) ----
+        internal static void AddInvoke(MonoBehaviour owner, string name, float time)
+            => invokes.Add(new InvokeCall { owner = owner, name = name, due = Time.now + Math.Max(0f, time) });
 
         internal static void RunInvokes()
         {
@@ -139,14 +134,10 @@ namespace UnityEngine
             due.Sort((a, b) => a.due.CompareTo(b.due));
             foreach (InvokeCall i in due)
             {
-                if (i.cancelled) continue;
-                if (i.owner.destroyed) { i.cancelled = true; continue; }
-                if (i.rate > 0) i.due += i.rate; else i.cancelled = true;
+                i.cancelled = true;
+                if (i.owner.destroyed) continue;
                 if (!Engine.Call(i.owner, i.name, Array.Empty<object>()))
-                {
                     Debug.LogError($"Trying to Invoke method: {i.owner.GetType().Name}.{i.name} couldn't be called.");
-                    i.cancelled = true;
-                }
             }
         }
     }

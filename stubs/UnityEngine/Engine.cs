@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: the host side (Engine: scene, frame loop, script messages,
-// destruction) and Time and Input.
+// Stand-in for the Unity engine: the host side (Engine: scene, frame loop, script messages) and
+// Time and Input.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class Engine
     {
         public static float FrameTime = 0.02f;
-        public static int Seed = 0;
         public static bool QuitRequested;
         // When true a script's exception escapes Step (tests); otherwise it is logged, as Unity does.
         public static bool ThrowOnScriptException;
@@ -20,7 +19,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();
         static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
-        static readonly List<(Object obj, double at)> destroyQueue = new List<(Object, double)>();
 
         internal static void Register(GameObject go) => objects.Add(go);
         internal static void Register(Component c) => components.Add(c);
@@ -35,7 +33,6 @@ namespace UnityEngine
             }
             objects.Clear();
             components.Clear();
-            destroyQueue.Clear();
             pendingKeys.Clear();
             Input.keys.Clear();
             Scheduler.Clear();
@@ -47,7 +44,7 @@ namespace UnityEngine
             AudioListener.pause = false;
             AudioListener.volume = 1f;
             Audio.AudioMixerSnapshot.Current = null;
-            Random.InitState(Seed);
+            Random.InitState(0);
             PlayerPrefs.Reload();
         }
 
@@ -85,7 +82,7 @@ namespace UnityEngine
         }
 
         // One frame: Starts, the fixed step (FixedUpdate, physics, WaitForFixedUpdate), Update,
-        // coroutines, Invoke, animation and audio, LateUpdate, WaitForEndOfFrame, destruction.
+        // coroutines, Invoke, audio, LateUpdate, WaitForEndOfFrame.
         public static void Step()
         {
             if (!Loaded) LoadScene();
@@ -109,14 +106,10 @@ namespace UnityEngine
                 for (int i = 0; i < n; i++) { Component c = components[i]; if (c.engineLive && !c.destroyed) c.EngineFrame(); }
                 CallAll("LateUpdate");
                 Scheduler.ResumeEndOfFrame();
-                for (int i = 0; i < destroyQueue.Count; i++)
-                    if (destroyQueue[i].at <= Time.now + 1e-7) { Object o = destroyQueue[i].obj; destroyQueue.RemoveAt(i--); DestroyNow(o); }
             }
             finally
             {
                 Input.keys.Clear();
-                components.RemoveAll(c => c.destroyed);
-                objects.RemoveAll(g => g.destroyed);
                 Scheduler.Compact();
             }
         }
@@ -174,48 +167,7 @@ namespace UnityEngine
             }
         }
 
-        // ---- Destruction ----
-        internal static void DestroyNow(Object obj)
-        {
-            if (ReferenceEquals(obj, null) || obj.destroyed) return;
-            if (obj is GameObject go)
-            {
-                List<GameObject> all = Subtree(go);
-                foreach (GameObject g in all) foreach (Component c in g.components.ToArray()) Teardown(c);
-                go.transform.SetParentSilently(null);
-                foreach (GameObject g in all) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
-            }
-            else if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-            else if (obj is Component comp)
-            {
-                Teardown(comp);
-                comp.gameObject.components.Remove(comp);
-                comp.destroyed = true;
-            }
-            else obj.destroyed = true;
-        }
-
-        static void Teardown(Component c)
-        {
-            if (c.destroyed) return;
-            if (c is MonoBehaviour mb)
-            {
-                if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable", Array.Empty<object>()); }
-                Scheduler.Stop(mb, co => true);
-                Scheduler.CancelInvoke(mb, null);
-                if (mb.awakeCalled) { mb.awakeCalled = false; Call(mb, "OnDestroy", Array.Empty<object>()); }
-            }
-            else if (c.engineLive) { c.engineLive = false; c.EngineDisable(); }
-        }
-
         // ---- Queries ----
-        internal static List<GameObject> Subtree(GameObject go)
-        {
-            var list = new List<GameObject> { go };
-            for (int i = 0; i < list.Count; i++) foreach (Transform t in list[i].transform.children) list.Add(t.gameObject);
-            return list;
-        }
-
         internal static List<GameObject> SceneObjects(bool includeInactive)
             => objects.FindAll(go => !go.destroyed && !go.IsPrefab && (includeInactive || go.activeInHierarchy));
 

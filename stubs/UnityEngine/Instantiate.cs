@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         static readonly Dictionary<Type, bool> plainCache = new Dictionary<Type, bool>();
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -26,17 +26,8 @@ namespace UnityEngine
                 if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map, 0);
 
             Transform t = clone.transform, st = src.transform;
-            if (parent != null)
-            {
-                t.SetParentSilently(parent);
-                if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-                else if (worldPositionStays) { t.position = st.position; t.rotation = st.rotation; }
-            }
-            else
-            {
-                t.localPosition = position ?? st.position;
-                t.localRotation = rotation ?? st.rotation;
-            }
+            t.localPosition = position ?? st.position;
+            t.localRotation = rotation ?? st.rotation;
             Engine.Refresh(clone);
             return original is GameObject ? clone : map[original];
         }

@@ -24,9 +24,9 @@ namespace UnityEngine
         public override int GetHashCode() => instanceId;
         public override string ToString() => $"{name} ({GetType().FullName})";
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Cloner.Instantiate(original, null, false, position, rotation);
+            => (T)Cloner.Instantiate(original, position, rotation);
 
         internal virtual Object CloneAsset() { var c = (Object)MemberwiseClone(); c.m_Name = m_Name + "(Clone)"; return c; }
 
@@ -207,7 +207,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Scheduler.Stop(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => Scheduler.Stop(this, c => true);
 
-        public void Invoke(string methodName, float time) => Scheduler.AddInvoke(this, methodName, time, -1f);
+        public void Invoke(string methodName, float time) => Scheduler.AddInvoke(this, methodName, time);
     }
 
     // ---- Script attributes (editor information; nothing reads them here) ----

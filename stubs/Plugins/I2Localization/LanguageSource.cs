@@ -12,10 +12,6 @@ namespace I2.Loc
     {
         public const string DefaultFile = "Localization.csv";
 
-        // The data file; empty means Localization.csv in the game's folder. A relative path is taken
-        // from the game's folder too.
-        public string filePath;
-
         readonly List<string> languages = new List<string>();
         readonly Dictionary<string, string[]> terms = new Dictionary<string, string[]>();
         string loadedPath;
@@ -49,7 +45,7 @@ namespace I2.Loc
 
         void Load()
         {
-            string path = Path.Combine(AppContext.BaseDirectory, string.IsNullOrEmpty(filePath) ? DefaultFile : filePath);
+            string path = Path.Combine(AppContext.BaseDirectory, DefaultFile);
             if (path == loadedPath) return;
             loadedPath = path;
             languages.Clear();
