@@ -45,8 +45,10 @@ public static class GameScene
         Bridge.ResetForTest();
         Dialog.ResetForTest();
         UniRate.ResetForTest();
-        LocalizationManager.Sources.Clear();
-        LocalizationManager.CurrentLanguage = "English";
+        Parse.ParseObject.ClearForTest();
+        Parse.ParsePush.ResetForTest();
+        LocalizationManager.ResetForTest();
+        UIButton.current = null;
         Build();
         Engine.LoadScene();
     }

@@ -580,9 +580,7 @@ public partial class GUIController : MonoBehaviour
 								resumeTimeLeft -= Time.unscaledDeltaTime;
 						}
 				}
-				resumeCountDown.gameObject.SetActive (false);
-				SoundManager.Instance.StopCountDown ();
-				resuming = false;
+				EndResume ();
 				GameAttribute.gameAttribute.Resume ();
 		}
 
@@ -590,10 +588,15 @@ public partial class GUIController : MonoBehaviour
 		{
 				if (resuming) {
 						StopCoroutine ("ResumeCountDown");
-						resumeCountDown.gameObject.SetActive (false);
-						SoundManager.Instance.StopCountDown ();
-						resuming = false;
+						EndResume ();
 				}
+		}
+
+		void EndResume ()
+		{
+				resumeCountDown.gameObject.SetActive (false);
+				SoundManager.Instance.StopCountDown ();
+				resuming = false;
 		}
 
 		public bool IsResuming ()

@@ -58,16 +58,9 @@ public class MovementController : MonoBehaviour
 
         if( targetLane != null )
         {
-            float step = lateralSpeed * Time.deltaTime;
-            float remaining = targetLane.CentralLanePosition - position.x;
-
-            if( Mathf.Abs( remaining ) <= step )
-            {
-                position.x = targetLane.CentralLanePosition;
+            position.x = Mathf.MoveTowards( position.x, targetLane.CentralLanePosition, lateralSpeed * Time.deltaTime );
+            if( position.x == targetLane.CentralLanePosition )
                 targetLane = null;
-            }
-            else
-                position.x += remaining > 0 ? step : -step;
         }
 
         transform.position = position;

@@ -20,9 +20,9 @@ namespace AlleTro
 {
     public class Bridge : MonoBehaviour
     {
-        public const string BillingUnavailable = "BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE";
-        public const string ItemUnavailable = "BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE";
-        public const string ItemNotOwned = "BILLING_RESPONSE_RESULT_ITEM_NOT_OWNED";
+        const string BillingUnavailable = "BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE";
+        const string ItemUnavailable = "BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE";
+        const string ItemNotOwned = "BILLING_RESPONSE_RESULT_ITEM_NOT_OWNED";
 
         public delegate void TransactionCompleteHandler(string state, string productIdentifier, string error, bool isSuccess);
         public delegate void ProductConsumedHandler(bool isSuccess, string productIdentifier, string error);
@@ -47,7 +47,7 @@ namespace AlleTro
         // The local notifications now scheduled, "seconds text".
         public static readonly List<string> ScheduledNotifications = new List<string>();
         // The achievements registered or unlocked.
-        public static readonly List<AchievementInfo> Achievements = new List<AchievementInfo>();
+        static readonly List<AchievementInfo> Achievements = new List<AchievementInfo>();
         // The best score reported to each leaderboard.
         public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
 
@@ -136,8 +136,7 @@ namespace AlleTro
             });
         }
 
-        // Clears all the stand-ins' static state (Bridge, Dialog, UniRate, Parse, I2 Localization,
-        // UIButton.current): call it before building another scene.
+        // Clears the bridge's static state: call it before building another scene.
         public static void ResetForTest()
         {
             Requests.Clear();
@@ -162,12 +161,6 @@ namespace AlleTro
             InterstitialAdDisplayListenerDelegate = null;
             VideoAdDisplayListenerDelegate = null;
             IncentivizedAdDisplayListenerDelegate = null;
-            Dialog.ResetForTest();
-            UniRate.ResetForTest();
-            Parse.ParseObject.ClearForTest();
-            Parse.ParsePush.ResetForTest();
-            I2.Loc.LocalizationManager.ResetForTest();
-            UIButton.current = null;
         }
 
         #endregion
@@ -209,10 +202,12 @@ namespace AlleTro
         {
             Record(true, "buyProduct", productId);
             string error = string.Empty;
-            bool owned = purchased.Contains(productId);
-            if (!Billing && !owned) error = BillingUnavailable;
-            else if (!products.Contains(productId) && !owned) error = ItemUnavailable;
-            else if (!owned) purchased.Add(productId);
+            if (!purchased.Contains(productId))
+            {
+                if (!Billing) error = BillingUnavailable;
+                else if (!products.Contains(productId)) error = ItemUnavailable;
+                else purchased.Add(productId);
+            }
             bool success = error.Length == 0;
             Later(() =>
             {

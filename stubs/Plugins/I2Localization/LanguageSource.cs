@@ -14,7 +14,6 @@ namespace I2.Loc
 
         readonly List<string> languages = new List<string>();
         readonly Dictionary<string, string[]> terms = new Dictionary<string, string[]>();
-        string loadedPath;
 
         void Awake()
         {
@@ -27,7 +26,6 @@ namespace I2.Loc
 
         public List<string> GetLanguages()
         {
-            Load();
             return new List<string>(languages);
         }
 
@@ -35,7 +33,6 @@ namespace I2.Loc
         // has no text for it); null for a term the source does not hold.
         public string GetTermTranslation(string term)
         {
-            Load();
             string[] texts;
             if (term == null || !terms.TryGetValue(term, out texts)) return null;
             int index = languages.IndexOf(LocalizationManager.CurrentLanguage);
@@ -46,10 +43,6 @@ namespace I2.Loc
         void Load()
         {
             string path = Path.Combine(AppContext.BaseDirectory, DefaultFile);
-            if (path == loadedPath) return;
-            loadedPath = path;
-            languages.Clear();
-            terms.Clear();
             if (!File.Exists(path))
             {
                 Debug.LogWarning("LanguageSource: no localization file at " + path);

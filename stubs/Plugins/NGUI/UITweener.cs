@@ -23,7 +23,6 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        CheckEnds();
         tweenFactor = duration > 0f ? Mathf.Clamp01(tweenFactor + direction * Time.unscaledDeltaTime / duration) : (direction > 0 ? 1f : 0f);
         Sample();
         if ((direction > 0 && tweenFactor >= 1f) || (direction < 0 && tweenFactor <= 0f))

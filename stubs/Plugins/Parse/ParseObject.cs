@@ -2,7 +2,6 @@
 // server cannot be had, so the objects live in an in-memory store, which only tests fill.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace Parse
 {
@@ -28,12 +27,10 @@ namespace Parse
             set { values[key] = value; }
         }
 
-        // The value under key as a T (numbers convert); a missing key throws KeyNotFoundException.
+        // The value under key as a T; a missing key throws KeyNotFoundException.
         public T Get<T>(string key)
         {
-            object value = values[key];
-            if (value is T || value == null) return (T)value;
-            return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
+            return (T)values[key];
         }
 
         public static ParseQuery<ParseObject> GetQuery(string className)
