@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using AlleTro;
 using Parse;
@@ -10,11 +9,6 @@ using Xunit;
 // Jobs 21 to 25: the app and the phone's services (pause and quit, news, leaderboard, links, ads, user id).
 public class AppTests
 {
-    static string Term(string key)
-    {
-        return Missions.instance.GetLanguageSource().GetTermTranslation(key);
-    }
-
     static void Background(bool background)
     {
         Engine.Broadcast("OnApplicationPause", background);
@@ -39,8 +33,8 @@ public class AppTests
         Background(true);
         Assert.Contains("i\tTotalMagicBoxes\t1", File.ReadAllText(PlayerPrefs.FilePath));
         Assert.Equal(8, Bridge.ScheduledNotifications.Count);
-        Assert.Equal("172800 " + Term("NOTIFICACIONES/NOTIFICACION_01"), Bridge.ScheduledNotifications[0]);
-        Assert.EndsWith(Term("NOTIFICACIONES/FREE_GIFT") + " ⛽", Bridge.ScheduledNotifications[7]);
+        Assert.Equal("172800 " + Play.Text("NOTIFICACIONES/NOTIFICACION_01"), Bridge.ScheduledNotifications[0]);
+        Assert.EndsWith(Play.Text("NOTIFICACIONES/FREE_GIFT") + " ⛽", Bridge.ScheduledNotifications[7]);
         Assert.StartsWith("863", Bridge.ScheduledNotifications[7]);   // the free boxes come back in 24 h
         Assert.True(GameAttribute.gameAttribute.suspended);
         float distance = GameAttribute.gameAttribute.distance;
@@ -54,14 +48,12 @@ public class AppTests
         Assert.True(GameController.Instance.PlayerIsRunning());
 
         // Escape pauses the run and asks; no goes on, yes quits.
-        Engine.PressKey(KeyCode.Escape);
-        Engine.Step();
+        Play.Key(KeyCode.Escape);
         Assert.True(GUIController.instance.IsPanelPause());
-        Assert.Equal(Term("TEXTOS/TEXTO_48"), Dialog.Current.Title);
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_48"), Dialog.Current.Title);
         Dialog.Current.Answer(false);
         Assert.False(Engine.QuitRequested);
-        Engine.PressKey(KeyCode.Escape);
-        Engine.Step();
+        Play.Key(KeyCode.Escape);
         Dialog.Current.Answer(true);
         Assert.True(Engine.QuitRequested);
         Assert.Equal(8, Bridge.ScheduledNotifications.Count);
@@ -112,7 +104,7 @@ public class AppTests
         Bridge.Scores[AppEventHandler.LeaderboardId] = 50000;
         Play.Press("OnClickOMLeaderboard");
         Dialog dialog = Dialog.Current;
-        Assert.Equal(new[] { Term("TEXTOS/TEXTO_44"), Term("TEXTOS/TEXTO_45"), Term("TEXTOS/TEXTO_50"), Term("TEXTOS/TEXTO_51") },
+        Assert.Equal(new[] { Play.Text("TEXTOS/TEXTO_44"), Play.Text("TEXTOS/TEXTO_45"), Play.Text("TEXTOS/TEXTO_50"), Play.Text("TEXTOS/TEXTO_51") },
                      new[] { dialog.Title, dialog.Message, dialog.Yes, dialog.No });
         dialog.Answer(false);
         Engine.Run(2);
@@ -167,7 +159,7 @@ public class AppTests
         string[] expected = {
             "logEventGoogleAnalytics Cross Promotion Moto Race First Icon", "viewStoreProduct com.example.motorace",
             "logEventGoogleAnalytics Cross Promotion City Rush Second Icon", "viewStoreProduct com.example.cityrush",
-            "sendMail " + Term("TEXTOS/TEXTO_39") + " (ANDROID - V" + AppEventHandler.bundleVersion + ") wellanor.games@gmail.com",
+            "sendMail " + Play.Text("TEXTOS/TEXTO_39") + " (ANDROID - V" + AppEventHandler.bundleVersion + ") wellanor.games@gmail.com",
             "openUrl https://www.facebook.com/wellanorgames", "openUrl twitter://user?user_id=1000000000",
         };
         foreach (string request in expected)
@@ -216,7 +208,7 @@ public class AppTests
 
     static User NewUser()
     {
-        typeof(User).GetField("currentUser", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Play.SetStaticField(typeof(User), "currentUser", null);
         User user = User.Generate();
         Assert.True(SpinWait.SpinUntil(() => !string.IsNullOrEmpty(user.Id), 2000));
         return user;

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using AlleTro;
 using UnityEngine;
 using Xunit;
@@ -36,10 +35,7 @@ public class BombTests
 
         // The player rides into it in its lane: thrown and dead; the bomb explodes.
         for (int i = 0; i < 2 && Mathf.Abs(Player.GetPositionStand().CentralLanePosition - bomb.transform.position.x) > 1.25f; i++)
-        {
-            Engine.PressKey(Player.transform.position.x < bomb.transform.position.x ? KeyCode.RightArrow : KeyCode.LeftArrow);
-            Engine.Step();
-        }
+            Play.Key(Player.transform.position.x < bomb.transform.position.x ? KeyCode.RightArrow : KeyCode.LeftArrow);
         Rigidbody body = Player.GetComponent<Rigidbody>();
         BossTests.RunUntil(() => GameAttribute.gameAttribute.life == 0, 3f, false);
         Assert.False(body.isKinematic);
@@ -66,12 +62,12 @@ public class BombTests
         float z = Player.transform.position.z;
 
         GameObject scooter = Vehicle<Scooter>(new Vector3(-2.5f, 0f, z + 30f));
-        Bomb missed = Drop(scooter.transform.position);
+        Bomb missed = Play.Drop(scooter.transform.position);
         GameObject traffic = Vehicle<ControllerEnemyRandom>(new Vector3(2.5f, 0f, z + 30f));
-        Bomb pushed = Drop(traffic.transform.position);
+        Bomb pushed = Play.Drop(traffic.transform.position);
         ControllerEnemyFollow chaser = ShopCharacter.instance.enemyFollow.GetComponent<ControllerEnemyFollow>();
         // The chasing enemy rides 5 behind the player, where the pool takes bombs back: just ahead of it.
-        Drop(chaser.transform.position + Vector3.forward);
+        Play.Drop(chaser.transform.position + Vector3.forward);
         Engine.Step();
         AssertExploded(missed, false);
         Assert.True(scooter.GetComponent<Rigidbody>().isKinematic);
@@ -82,12 +78,12 @@ public class BombTests
         Assert.False(chaser.enabled);
 
         Player.Shield();
-        Bomb shielded = Drop(Player.transform.position + Vector3.forward * 0.5f);
+        Bomb shielded = Play.Drop(Player.transform.position + Vector3.forward * 0.5f);
         Engine.Step();
         AssertExploded(shielded, true);
         Assert.False(Player.IsShieldActive());
         Player.Impulse();
-        Bomb impulsed = Drop(Player.transform.position + Vector3.forward * 0.5f);
+        Bomb impulsed = Play.Drop(Player.transform.position + Vector3.forward * 0.5f);
         Engine.Step();
         AssertExploded(impulsed, true);
         Assert.Equal(1, GameAttribute.gameAttribute.life);
@@ -103,11 +99,11 @@ public class BombTests
         Play.Press("OnClickPlay");
         GameObject thrower = new GameObject("Thrower");
         Pull pull = thrower.AddComponent<Pull>();
-        BossTests.SetField(pull, "prefab", Field(Object.FindObjectsOfType<Pull>()[0], "prefab"));
+        Play.SetField(pull, "prefab", Play.GetField(Object.FindObjectsOfType<Pull>()[0], "prefab"));
         Transform launch = new GameObject("Launch").transform;
         launch.SetParent(thrower.transform);
         launch.position = new Vector3(2.5f, 0f, Player.transform.position.z + 40f);
-        BossTests.SetField(thrower.AddComponent<BombThrower>(), "launchPosition", launch);
+        Play.SetField(thrower.AddComponent<BombThrower>(), "launchPosition", launch);
         Engine.Step();
 
         thrower.GetComponent<BombThrower>().LaunchBomb();
@@ -122,14 +118,6 @@ public class BombTests
         Engine.Step();
         Assert.Equal(launch.position + Vector3.forward * 0.1f, particle.transform.position);
         Assert.False(bomb.transform.Find("Shadow").GetComponent<MeshRenderer>().enabled);
-    }
-
-    static Bomb Drop(Vector3 at)
-    {
-        GameObject bomb = Object.FindObjectsOfType<Pull>()[0].GetAvailableObject();
-        bomb.transform.position = at;
-        bomb.SetActive(true);
-        return bomb.GetComponent<Bomb>();
     }
 
     static GameObject Vehicle<T>(Vector3 at) where T : Controller
@@ -148,10 +136,5 @@ public class BombTests
         Assert.Equal(!exploded, bomb.GetComponent<Collider>().enabled);
         Assert.Equal(exploded, bomb.transform.Find("Explossion").gameObject.activeSelf);
         Assert.Equal(exploded, bomb.transform.Find("GroundExplossion").gameObject.activeSelf);
-    }
-
-    static object Field(object target, string name)
-    {
-        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using AlleTro;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -85,7 +84,7 @@ public class BossTests
     public void TheFirstBossWaits20sAfterTheTutorialAndEachLaterOne30sAfterTheLast()
     {
         Play.Start();
-        SetField(Bosses, "bossAppearanceProbability", 100f);
+        Play.SetField(Bosses, "bossAppearanceProbability", 100f);
         Play.Press("OnClickPlay");
         RunUntil(() => !GameData.LoadTutorial(), 40f);
         Engine.RunSeconds(19.9f);
@@ -109,15 +108,14 @@ public class BossTests
     {
         Play.Start();
         GameData.SaveTutorial(false);
-        SetField(Bosses, "bossAppearanceProbability", 100f);
+        Play.SetField(Bosses, "bossAppearanceProbability", 100f);
         Play.Press("OnClickPlay");
         RunUntil(() => Bosses.BossIsOnScene, 21f);
         ((BomberBossBehaviour)Bosses.SelectedBoss).BossDefeated();
         RunUntil(() => Bosses.BossIsOnScene, 31f);
         RunUntil(() => Bridge.Requests.Contains("logEventGoogleAnalytics Game Level2_Boss Start1stTime"), 10f);
 
-        GameAttribute.gameAttribute.life = 0;
-        Engine.Step();
+        Play.Die();
         Play.Press("OnClickGPSaveMe");
         Assert.False(Bosses.BossIsOnScene);
         Assert.Equal("MainGameplay", AudioMixerSnapshot.Current.name);
@@ -192,10 +190,5 @@ public class BossTests
             }
             Engine.Step();
         }
-    }
-
-    internal static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,11 +6,6 @@ using Xunit;
 public class PropTests
 {
     static GameController Game { get { return GameController.Instance; } }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
 
     // Job 16: pools.
     [Fact]
@@ -22,8 +16,8 @@ public class PropTests
         GameObject cone = Engine.NewPrefab("Cone");
         cone.SetActive(false);
         Pull pull = new GameObject("ConePool").AddComponent<Pull>();
-        Set(pull, "prefab", cone);
-        Set(pull, "pullInitialSize", 2);
+        Play.SetField(pull, "prefab", cone);
+        Play.SetField(pull, "pullInitialSize", 2);
         Engine.Step();
         Assert.Equal(2, System.Array.FindAll(Object.FindObjectsOfType<PullObject>(true), c => c.name.StartsWith("Cone")).Length);
 
@@ -59,8 +53,7 @@ public class PropTests
         // Save me and the game's end take every copy back too.
         first.transform.position = bike.position + Vector3.forward * 50;
         first.SetActive(true);
-        GameAttribute.gameAttribute.life = 0;
-        Engine.Step();
+        Play.Die();
         Play.Press("OnClickGPSaveMe");
         Assert.False(first.activeSelf);
         first.SetActive(true);
@@ -79,17 +72,17 @@ public class PropTests
         Engine.RunSeconds(2f);
         Assert.Equal(bike.transform.position.z - enemy.followDistance, enemy.transform.position.z, 1);
 
-        float delay = (float)typeof(FollowPlayerBehaviour).GetField("copyMovementDelay", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(enemy.GetComponent<FollowPlayerBehaviour>());
-        RunTests.Key(KeyCode.LeftArrow);
+        float delay = Play.GetField<float>(enemy.GetComponent<FollowPlayerBehaviour>(), "copyMovementDelay");
+        Play.Key(KeyCode.LeftArrow);
         Engine.RunSeconds(delay - 0.1f);
         Assert.Equal(Game.GetMiddleLaneX(), enemy.transform.position.x);
         Engine.RunSeconds(1f);
         Assert.Equal(Game.GetLeftLaneX(), enemy.transform.position.x, 2);
 
         // The player comes back before the delay: the enemy stays.
-        RunTests.Key(KeyCode.RightArrow);
+        Play.Key(KeyCode.RightArrow);
         Engine.RunSeconds(0.2f);
-        RunTests.Key(KeyCode.LeftArrow);
+        Play.Key(KeyCode.LeftArrow);
         Engine.RunSeconds(2f);
         Assert.Equal(Game.GetLeftLaneX(), enemy.transform.position.x, 2);
 

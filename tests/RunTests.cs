@@ -24,12 +24,6 @@ public class RunTests
         return GameController.Instance.GetPlayerController();
     }
 
-    internal static void Key(KeyCode key)
-    {
-        Engine.PressKey(key);
-        Engine.Step();
-    }
-
     // Job 12: intro, running, lanes, pause and resume, background, home and back.
     [Fact]
     public void ARunStartsWithItsIntroRunsPausesResumesSuspendsAndGoesHome()
@@ -56,13 +50,13 @@ public class RunTests
         Assert.Equal(Run.speed, bike.transform.position.z - z, 1);
 
         // Lanes: one per key, never past the outer ones.
-        Key(KeyCode.LeftArrow);
-        Key(KeyCode.LeftArrow);
+        Play.Key(KeyCode.LeftArrow);
+        Play.Key(KeyCode.LeftArrow);
         Assert.Same(LanePosition.Lanes[0], bike.GetPositionStand());
         Engine.RunSeconds(0.5f);
         Assert.Equal(Game.GetLeftLaneX(), bike.transform.position.x, 2);
         for (int i = 0; i < 3; i++)
-            Key(KeyCode.RightArrow);
+            Play.Key(KeyCode.RightArrow);
         Assert.Same(LanePosition.Lanes[2], bike.GetPositionStand());
 
         // Pause: the run and its timers stand still; resume counts down with its sound.
@@ -167,9 +161,7 @@ public class RunTests
 
     internal static void DropBombOn(Controller bike)
     {
-        GameObject bomb = Object.FindObjectOfType<Pull>().GetAvailableObject();
-        bomb.transform.position = bike.transform.position + Vector3.up * 0.5f;
-        bomb.SetActive(true);
+        Play.Drop(bike.transform.position + Vector3.up * 0.5f);
         Engine.Step();
     }
 }

@@ -10,17 +10,6 @@ public class SaveMeTests
     static GUIController Gui { get { return GUIController.instance; } }
     static AudioSource SaveMeSound { get { return SoundManager.Instance.saveMeSound; } }
 
-    static void Die()
-    {
-        Run.life = 0;
-        Engine.Step();
-    }
-
-    static string Text(string term)
-    {
-        return Missions.instance.GetLanguageSource().GetTermTranslation(term);
-    }
-
     [Fact]
     public void TheRiderDiesOnceIsRevivedAndWhenTheCountdownRunsOutTheScoreShows()
     {
@@ -46,12 +35,12 @@ public class SaveMeTests
         Assert.True(saveMes == 1 && Game.PlayerIsRunning() && Gui.panelGame.activeSelf && !SaveMeSound.isPlaying);
         Engine.RunSeconds(1f);
         Assert.True(Run.distance > distance);
-        Die();
+        Play.Die();
         Play.Press("OnClickGPSaveMeVideo");
         Assert.True(deaths == 2 && saveMes == 2 && Game.PlayerIsRunning());
 
         // The countdown runs out: the run ends with its score, the high score saved.
-        Die();
+        Play.Die();
         Engine.RunSeconds(Game.saveMeTime + 0.1f);
         Assert.True(deaths == 3 && finishes == 1 && !Game.IsPlaying() && !SaveMeSound.isPlaying);
         Assert.True(Gui.panelScore.activeSelf && Gui.cameraScore.activeSelf && SoundManager.Instance.scoreSound.isPlaying);
@@ -64,7 +53,7 @@ public class SaveMeTests
         // A shorter run keeps the high score.
         Play.Press("OnClickGPBack");
         Play.Press("OnClickPlay");
-        Die();
+        Play.Die();
         Engine.RunSeconds(Game.saveMeTime + 0.1f);
         Assert.True(Gui.panelScore.activeSelf && GameData.LoadHighScore() == score);
     }
@@ -78,13 +67,13 @@ public class SaveMeTests
         Game.saveMeCost = 6;
         GameData.SaveBill(3);
         Run.bill = 5;
-        Die();
+        Play.Die();
         Play.Press("OnClickGPSaveMe");
         Assert.True(Run.life > 0 && GameData.LoadBill() == 0 && Run.bill == 2);
         Assert.Contains("logEventGoogleAnalytics SaveMe Level1 Bucks6", Bridge.Requests);
 
         GameData.SaveBill(20);
-        Die();
+        Play.Die();
         int cost = Game.GetSaveMeCost();
         Play.Press("OnClickGPSaveMe");
         Assert.True(GameData.LoadBill() == 20 - cost && Run.bill == 2);
@@ -93,7 +82,7 @@ public class SaveMeTests
 
         RunTests.StartRun();
         Game.saveMeCost = 0;
-        Die();
+        Play.Die();
         Bridge.Requests.Clear();
         Play.Press("OnClickGPSaveMe");
         Assert.True(Run.life > 0 && Game.PlayerIsRunning());
@@ -106,9 +95,9 @@ public class SaveMeTests
     public void OnAPhoneTheCountdownHoldsForTheBillsOfferAndTheVideoRevives()
     {
         RunTests.StartRun(false, RuntimePlatform.Android);
-        Die();
+        Play.Die();
         Play.Press("OnClickGPSaveMe");
-        Assert.Equal(Text("TEXTOS/TEXTO_19"), Dialog.Current.Title);
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_19"), Dialog.Current.Title);
         Engine.RunSeconds(Game.saveMeTime + 1f);
         Assert.True(Game.IsPlaying() && Gui.panelSaveMe.activeSelf && !SaveMeSound.isPlaying);
         Dialog.Current.Answer(false);
@@ -118,7 +107,7 @@ public class SaveMeTests
         Bridge.LoadStoreForTest();
         Engine.RunSeconds(2f);
         Play.Press("OnClickGPSaveMe");
-        Assert.Equal(Text("TEXTOS/TEXTO_09"), Dialog.Current.Title);
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_09"), Dialog.Current.Title);
         Engine.RunSeconds(Game.saveMeTime + 1f);
         Dialog.Current.Answer(false);
         Engine.Step();

@@ -11,11 +11,6 @@ public class ShopTests
     static GUIController Gui { get { return GUIController.instance; } }
     static AudioSource BuySound { get { return SoundManager.Instance.buySound; } }
 
-    static string T(string term)
-    {
-        return Missions.instance.GetLanguageSource().GetTermTranslation(term);
-    }
-
     // A bike (or skin) card as shown: its price, currency icon and sprite.
     static string Card(int i, bool skin = false)
     {
@@ -52,8 +47,8 @@ public class ShopTests
         Shop.AddCoins(600);
         Play.Press("OnClickOpenPlayer");
         Assert.True(Gui.IsPanelCar());
-        Assert.Equal(T("CARS/CAR_02"), Gui.carNames[1].text);
-        Assert.Equal(T("TEXTOS/TEXTO_72") + " BttYou", Card(0));
+        Assert.Equal(Play.Text("CARS/CAR_02"), Gui.carNames[1].text);
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_72") + " BttYou", Card(0));
         Assert.Equal("500 coin BttLock", Card(1));
         Assert.Equal("15 bill BttLock", Card(3));
         Assert.Equal(Gui.textBuy + " BttLock", Card(12));
@@ -66,7 +61,7 @@ public class ShopTests
         Assert.Equal(sounds + 1, BuySound.PlayCount);
         Assert.Contains(Bridge.Requests, r => r.StartsWith("logSoftCurrencyPurchase pur_2_Car_"));
         Assert.Equal(1, GameData.NumberOfPurchasesOfType(ShopCharacter.PriceType.Coin));
-        Assert.Equal(T("TEXTOS/TEXTO_78") + " BttUnlock", Card(0));
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_78") + " BttUnlock", Card(0));
 
         // An unlocked bike is only selected.
         Play.Press("OnClickMMBuyCar", "CarCard01");
@@ -75,10 +70,10 @@ public class ShopTests
 
         // Short of coins or bucks: the pack offer with the shortfall ("store unavailable" here).
         Play.Press("OnClickMMBuyCar", "CarCard03");
-        Assert.StartsWith(T("TEXTOS/TEXTO_16") + "900" + T("TEXTOS/TEXTO_17"), Dialog.Current.Message);
+        Assert.StartsWith(Play.Text("TEXTOS/TEXTO_16") + "900" + Play.Text("TEXTOS/TEXTO_17"), Dialog.Current.Message);
         Dialog.Current.Answer(true);
         Play.Press("OnClickMMBuyCar", "CarCard04");
-        Assert.StartsWith(T("TEXTOS/TEXTO_20") + "15" + T("TEXTOS/TEXTO_21"), Dialog.Current.Message);
+        Assert.StartsWith(Play.Text("TEXTOS/TEXTO_20") + "15" + Play.Text("TEXTOS/TEXTO_21"), Dialog.Current.Message);
         Dialog.Current.Answer(true);
         Assert.False(Shop.IsPlayerUnlocked(2) || Shop.IsPlayerUnlocked(3));
 
@@ -86,7 +81,7 @@ public class ShopTests
         Play.Press("OnClickMMBuyCar", "CarCard13");
         Engine.Step();
         Assert.Contains("buyProduct " + AppEventHandler.GetPlayerId(12), Bridge.Requests);
-        Assert.Equal(T("TEXTOS/TEXTO_37"), Dialog.Current.Title);
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_37"), Dialog.Current.Title);
         Assert.False(Shop.IsPlayerUnlocked(12) || Shop.buying);
         Assert.Equal(0, GameData.LoadSelectPlayer());
     }
@@ -100,7 +95,7 @@ public class ShopTests
         Play.Press("OnClickOpenPlayer");
         Play.Press("OnClickOpenPlayerSkin");
         Assert.True(Gui.IsPanelSkin() && !Gui.IsPanelCar());
-        Assert.Equal(T("SKINS/SKIN_02"), Gui.skinNames[1].text);
+        Assert.Equal(Play.Text("SKINS/SKIN_02"), Gui.skinNames[1].text);
         Assert.Equal("500 coin BttLock", Card(1, true));
         Assert.Equal(Gui.textBuy + " BttLock", Card(27, true));
 
@@ -110,13 +105,13 @@ public class ShopTests
         Assert.True(Shop.IsSkinUnlocked(1) && GameData.LoadUnlockSkin(1) && GameData.LoadSelectSkin() == 1);
         Assert.Same(Shop.skins[1].skin, Shop.skinsMaterial.GetTexture("_MainTex"));
         Assert.Equal(sounds + 1, BuySound.PlayCount);
-        Assert.Equal(T("TEXTOS/TEXTO_72") + " BttYou", Card(1, true));
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_72") + " BttYou", Card(1, true));
 
         Play.Press("OnClickMMBuySkin", "SkinCard01");
         Assert.Same(Shop.skins[0].skin, Shop.skinsMaterial.GetTexture("_MainTex"));
 
         Play.Press("OnClickMMBuySkin", "SkinCard04");
-        Assert.StartsWith(T("TEXTOS/TEXTO_20") + "15", Dialog.Current.Message);
+        Assert.StartsWith(Play.Text("TEXTOS/TEXTO_20") + "15", Dialog.Current.Message);
         Dialog.Current.Answer(true);
         Play.Press("OnClickMMBuySkin", "SkinCard20");
         Engine.Step();
@@ -180,7 +175,7 @@ public class ShopTests
         Assert.True(Sparked(Gui.nitroSpark));
 
         Play.Press("OnClickMMUpgradeMagnet");
-        Assert.Equal(T("TEXTOS/TEXTO_15"), Dialog.Current.Title);
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_15"), Dialog.Current.Title);
         Assert.Equal(0, GameData.LoadMagnetLevel(0));
         Assert.False(Gui.magnetBars[0].activeSelf || Sparked(Gui.magnetSpark));
     }
@@ -236,14 +231,14 @@ public class ShopTests
         Steer(() => UnityEngine.Random.Range(0f, 101f) is >= 55f and < 92.5f && UnityEngine.Random.Range(0, 100) < 45);
         Play.Press("OnClickMMBuyBox");
         Assert.True(Gui.panelReward.activeInHierarchy);
-        Assert.Equal(T("REWARDS/COIN") + " 200", Gui.rewardName.text + " " + Gui.rewardAmount.text);
+        Assert.Equal(Play.Text("REWARDS/COIN") + " 200", Gui.rewardName.text + " " + Gui.rewardAmount.text);
         Assert.Equal("200", Gui.totalCoins.text);
         Assert.Equal(1, GameData.LoadTotalMagicBoxes());
         Assert.True(GameData.LoadMissionDone(2));   // the first group's USE_MAGIC_BOX, goal 1
 
         Play.Press("OnClickOpenShopIni");
         Play.Press("OnClickMMBuyBox");
-        Assert.Equal(T("TEXTOS/TEXTO_15"), Dialog.Current.Title);
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_15"), Dialog.Current.Title);
         Assert.True(!Gui.panelReward.activeInHierarchy && GameData.LoadCoin() == 200);
     }
 
@@ -341,7 +336,7 @@ public class ShopTests
         Application.platform = RuntimePlatform.Android;
         Play.Press("OnClickMMFreeCoins");
         Engine.Run(3);
-        Assert.Equal(T("TEXTOS/TEXTO_27"), Dialog.Current.Title);
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_27"), Dialog.Current.Title);
         Assert.Equal(0, GameData.LoadCoin());
     }
 

@@ -10,11 +10,6 @@ public class StoreTests
 {
     static ShopCharacter Shop { get { return ShopCharacter.instance; } }
 
-    static string Term(string key)
-    {
-        return Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/" + key);
-    }
-
     static void Buy(string method, string button, string productId)
     {
         Play.Press(method, button);
@@ -25,8 +20,7 @@ public class StoreTests
     {
         Play.Press("OnClickPlay");
         Engine.RunSeconds(3f);
-        GameAttribute.gameAttribute.life = 0;
-        Engine.Step();
+        Play.Die();
         Assert.True(GUIController.instance.IsPanelSaveMe());
     }
 
@@ -50,7 +44,7 @@ public class StoreTests
                 continue;
             }
             Buy(presses[i], presses[i + 1], presses[i + 2]);
-            Assert.Equal(Term("TEXTO_37"), Dialog.Current.Title);
+            Assert.Equal(Play.Text("TEXTOS/TEXTO_37"), Dialog.Current.Title);
             Assert.False(Shop.buying);
             Dialog.Current.Answer(true);
         }
@@ -185,10 +179,10 @@ public class StoreTests
                 dialog.Answer(true);
             return dialog != null ? dialog.Title : null;
         };
-        Assert.Equal(Term("TEXTO_37"), fail("BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE"));
-        Assert.Equal(Term("TEXTO_40"), fail("BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED"));
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_37"), fail("BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE"));
+        Assert.Equal(Play.Text("TEXTOS/TEXTO_40"), fail("BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED"));
         foreach (string error in new[] { "ITEM_UNAVAILABLE", "DEVELOPER_ERROR", "ERROR", "ITEM_NOT_OWNED" })
-            Assert.Equal(Term("TEXTO_35"), fail("BILLING_RESPONSE_RESULT_" + error));
+            Assert.Equal(Play.Text("TEXTOS/TEXTO_35"), fail("BILLING_RESPONSE_RESULT_" + error));
         Assert.Null(fail("BILLINGHELPERR_USER_CANCELLED"));
         Assert.Null(fail("SOMETHING_ELSE"));
 
