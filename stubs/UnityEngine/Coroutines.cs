@@ -14,20 +14,17 @@ namespace UnityEngine
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { Frame, Seconds, Fixed, EndOfFrame, Coroutine }
+        internal enum Wait { Frame, Seconds, Fixed }
         internal MonoBehaviour owner;
         internal string methodName;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal Wait wait;
         internal double until;
-        internal int frame, token;
+        internal int frame;
         internal bool done;
-        internal Coroutine waitingOn;
-        internal List<Coroutine> waiters;
         internal Coroutine() { }
     }
 
@@ -49,8 +46,7 @@ namespace UnityEngine
         {
             if (routine == null) { Debug.LogError("Coroutine couldn't be started: routine is null"); return null; }
             if (owner.destroyed || !owner.gameObject.activeInHierarchy) { InactiveError(owner, methodName ?? routine.ToString()); return null; }
-            var co = new Coroutine { owner = owner, methodName = methodName };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = owner, methodName = methodName, routine = routine };
             running.Add(co);
             Advance(co);
             return co;
@@ -58,63 +54,32 @@ namespace UnityEngine
 
         static void Advance(Coroutine co)
         {
-            while (!co.done)
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch (Exception e) { co.done = true; Engine.ScriptException(e); return; }
+            if (co.done) return;
+            if (!more) { co.done = true; return; }
+            co.frame = Time.frameCount;
+            switch (co.routine.Current)
             {
-                IEnumerator top = co.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Finish(co); Engine.ScriptException(e); return; }
-                if (co.done) return;
-                if (!more)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0) { Finish(co); return; }
-                    continue;
-                }
-                object y = top.Current;
-                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
-                co.token++;
-                co.frame = Time.frameCount;
-                co.waitingOn = null;
-                switch (y)
-                {
-                    case WaitForSeconds w: co.wait = Coroutine.Wait.Seconds; co.until = Time.now + w.seconds; break;
-                    case WaitForFixedUpdate _: co.wait = Coroutine.Wait.Fixed; break;
-                    case WaitForEndOfFrame _: co.wait = Coroutine.Wait.EndOfFrame; break;
-                    case Coroutine other when !other.done:
-                        co.wait = Coroutine.Wait.Coroutine;
-                        co.waitingOn = other;
-                        (other.waiters ??= new List<Coroutine>()).Add(co);
-                        break;
-                    default: co.wait = Coroutine.Wait.Frame; break;   // null, 0, any other value
-                }
-                return;
+                case WaitForSeconds w: co.wait = Coroutine.Wait.Seconds; co.until = Time.now + w.seconds; break;
+                case WaitForFixedUpdate _: co.wait = Coroutine.Wait.Fixed; break;
+                default: co.wait = Coroutine.Wait.Frame; break;   // null, 0, any other value
             }
-        }
-
-        // A coroutine waiting for this one goes on at once.
-        static void Finish(Coroutine co)
-        {
-            co.done = true;
-            if (co.waiters == null) return;
-            foreach (Coroutine w in co.waiters.ToArray())
-                if (!w.done && w.waitingOn == co) Advance(w);
         }
 
         static void ResumeWhere(Func<Coroutine, bool> ready)
         {
-            var batch = new List<(Coroutine co, int token)>();
-            foreach (Coroutine co in running) if (!co.done && ready(co)) batch.Add((co, co.token));
-            foreach (var (co, token) in batch)
+            // Those ready when the pass starts; one stopped by another meanwhile does not go on.
+            foreach (Coroutine co in running.FindAll(c => !c.done && ready(c)))
             {
-                if (co.done || co.token != token) continue;
-                if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
+                if (co.done) continue;
+                if (!co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
                 Advance(co);
             }
         }
 
         internal static void ResumeFixed() => ResumeWhere(c => c.wait == Coroutine.Wait.Fixed);
-        internal static void ResumeEndOfFrame() => ResumeWhere(c => c.wait == Coroutine.Wait.EndOfFrame);
         internal static void ResumeAfterUpdate() => ResumeWhere(c => c.frame < Time.frameCount
             && (c.wait == Coroutine.Wait.Frame || c.wait == Coroutine.Wait.Seconds && Time.now + 1e-7 >= c.until));
 

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: the host side (Engine: scene, frame loop, script messages) and
 // Time and Input.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -60,7 +59,7 @@ namespace UnityEngine
             if (Loaded) return;
             Loaded = true;
             foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.parent == null && !go.IsPrefab) Refresh(go);
+                if (go.transform.parent == null && !go.IsPrefab) Refresh(go);
             RunStarts();
         }
 
@@ -74,38 +73,31 @@ namespace UnityEngine
 
         public static void RunSeconds(float seconds) => Run((int)Math.Ceiling(seconds / FrameTime - 1e-4));
 
-        public static void Broadcast(string message, params object[] args)
-        {
-            int n = components.Count;
-            for (int i = 0; i < n; i++)
-                if (components[i] is MonoBehaviour mb && mb.onEnableCalled && !mb.destroyed) Call(mb, message, args ?? Array.Empty<object>());
-        }
+        public static void Broadcast(string message, params object[] args) => CallAll(message, args ?? Array.Empty<object>(), false);
 
         // One frame: Starts, the fixed step (FixedUpdate, physics, WaitForFixedUpdate), Update,
-        // coroutines, Invoke, audio, LateUpdate, WaitForEndOfFrame.
+        // coroutines, Invoke, audio, LateUpdate.
         public static void Step()
         {
             if (!Loaded) LoadScene();
             try
             {
-                Input.keys.Clear();
                 Input.keys.UnionWith(pendingKeys);
                 pendingKeys.Clear();
                 Time.BeginFrame(FrameTime);
                 RunStarts();
                 // One fixed step a frame, also while timeScale is 0 (the scripts' pause-time loops
                 // wait on WaitForFixedUpdate); bodies move by the scaled deltaTime.
-                CallAll("FixedUpdate");
+                CallAll("FixedUpdate", Array.Empty<object>(), true);
                 Physics.Simulate(Time.deltaTime);
                 Scheduler.ResumeFixed();
                 RunStarts();
-                CallAll("Update");
+                CallAll("Update", Array.Empty<object>(), true);
                 Scheduler.ResumeAfterUpdate();
                 Scheduler.RunInvokes();
                 int n = components.Count;
-                for (int i = 0; i < n; i++) { Component c = components[i]; if (c.engineLive && !c.destroyed) c.EngineFrame(); }
-                CallAll("LateUpdate");
-                Scheduler.ResumeEndOfFrame();
+                for (int i = 0; i < n; i++) { Component c = components[i]; if (c.engineLive) c.EngineFrame(); }
+                CallAll("LateUpdate", Array.Empty<object>(), true);
             }
             finally
             {
@@ -120,20 +112,21 @@ namespace UnityEngine
             {
                 again = false;
                 for (int i = 0; i < components.Count; i++)
-                    if (components[i] is MonoBehaviour mb && !mb.startCalled && mb.onEnableCalled && !mb.destroyed)
+                    if (components[i] is MonoBehaviour mb && !mb.startCalled && mb.engineLive)
                     {
                         mb.startCalled = again = true;
-                        Call(mb, "Start", Array.Empty<object>());
+                        Call(mb, "Start");
                     }
             }
         }
 
-        static void CallAll(string message)
+        // To every enabled script in the scene; the frame's messages only to those started.
+        static void CallAll(string message, object[] args, bool startedOnly)
         {
             int n = components.Count;
             for (int i = 0; i < n; i++)
-                if (components[i] is MonoBehaviour mb && mb.startCalled && mb.onEnableCalled && !mb.destroyed)
-                    Call(mb, message, Array.Empty<object>());
+                if (components[i] is MonoBehaviour mb && mb.engineLive && (mb.startCalled || !startedOnly))
+                    Call(mb, message, args);
         }
 
         // ---- Lifecycle: brings every component of go and its children to the state its
@@ -145,31 +138,27 @@ namespace UnityEngine
             foreach (Transform child in go.transform) Refresh(child.gameObject);
         }
 
-        static bool IsLive(GameObject go) => Loaded && !go.destroyed && go.activeInHierarchy && !go.IsPrefab;
+        // In the scene: active with its parents (so not destroyed) and not part of a prefab.
+        internal static bool InScene(GameObject go) => go.activeInHierarchy && !go.IsPrefab;
 
+        static bool IsLive(GameObject go) => Loaded && InScene(go);
+
+        // A script gets Awake first, then OnEnable / OnDisable through EngineEnable / EngineDisable.
         internal static void RefreshComponent(Component c)
         {
             if (c.destroyed) return;
             GameObject go = c.gameObject;
-            if (c is MonoBehaviour mb)
-            {
-                if (!mb.awakeCalled && IsLive(go)) { mb.awakeCalled = true; Call(mb, "Awake", Array.Empty<object>()); }
-                bool want = mb.awakeCalled && !mb.destroyed && mb.enabled && IsLive(go);
-                if (want && !mb.onEnableCalled) { mb.onEnableCalled = true; Call(mb, "OnEnable", Array.Empty<object>()); }
-                else if (!want && mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable", Array.Empty<object>()); }
-                if (!IsLive(go)) Scheduler.Stop(mb, co => true);
-            }
-            else
-            {
-                bool want = c.WantsLive && IsLive(go);
-                if (want && !c.engineLive) { c.engineLive = true; c.EngineEnable(); }
-                else if (!want && c.engineLive) { c.engineLive = false; c.EngineDisable(); }
-            }
+            var mb = c as MonoBehaviour;
+            if (mb != null && !mb.awakeCalled && IsLive(go)) { mb.awakeCalled = true; Call(mb, "Awake"); }
+            bool live = IsLive(go), want = c.WantsLive && live;
+            if (want && !c.engineLive) { c.engineLive = true; c.EngineEnable(); }
+            else if (!want && c.engineLive) { c.engineLive = false; c.EngineDisable(); }
+            if (mb != null && !live) Scheduler.Stop(mb, co => true);
         }
 
         // ---- Queries ----
         internal static List<GameObject> SceneObjects(bool includeInactive)
-            => objects.FindAll(go => !go.destroyed && !go.IsPrefab && (includeInactive || go.activeInHierarchy));
+            => objects.FindAll(go => includeInactive ? !go.IsPrefab : InScene(go));
 
         internal static List<Object> FindObjects(Type type, bool includeInactive)
         {
@@ -177,67 +166,44 @@ namespace UnityEngine
             if (type.IsAssignableFrom(typeof(GameObject)))
                 result.AddRange(SceneObjects(includeInactive));
             foreach (Component c in components)
-                if (!c.destroyed && type.IsInstanceOfType(c) && !c.gameObject.IsPrefab && (includeInactive || c.gameObject.activeInHierarchy))
+                if (type.IsInstanceOfType(c) && (includeInactive ? !c.gameObject.IsPrefab : InScene(c.gameObject)))
                     result.Add(c);
             return result;
         }
 
-        // ---- Script messages: found by name on the most derived class that declares them ----
-        static readonly Dictionary<(Type, string), MethodInfo[]> candidates = new Dictionary<(Type, string), MethodInfo[]>();
-        static readonly Dictionary<(Type, string), MethodInfo> noArgs = new Dictionary<(Type, string), MethodInfo>();
+        // ---- Script messages: the first method of the name whose parameters take the arguments,
+        // the most derived class first ----
+        static readonly Dictionary<(Type, string), (MethodInfo method, Type[] parameters)[]> candidates
+            = new Dictionary<(Type, string), (MethodInfo, Type[])[]>();
 
-        static MethodInfo[] Candidates(Type type, string name)
+        static (MethodInfo method, Type[] parameters)[] Candidates(Type type, string name)
         {
-            if (candidates.TryGetValue((type, name), out MethodInfo[] found)) return found;
-            var list = new List<MethodInfo>();
+            if (candidates.TryGetValue((type, name), out var found)) return found;
+            var list = new List<(MethodInfo, Type[])>();
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (m.Name == name && !m.IsGenericMethodDefinition) list.Add(m);
+                    if (m.Name == name && !m.IsGenericMethodDefinition) list.Add((m, Array.ConvertAll(m.GetParameters(), p => p.ParameterType)));
             return candidates[(type, name)] = list.ToArray();
         }
 
-        // 0 = parameters match the arguments, 1 = no parameters (arguments ignored),
-        // 2 = one parameter and no argument (default passed), -1 = no match.
-        static int Score(MethodInfo m, object[] args)
+        static bool Takes(Type[] parameters, object[] args)
         {
-            ParameterInfo[] ps = m.GetParameters();
-            if (ps.Length == args.Length)
-            {
-                for (int i = 0; i < ps.Length; i++)
-                {
-                    Type pt = ps[i].ParameterType;
-                    if (args[i] == null ? pt.IsValueType && Nullable.GetUnderlyingType(pt) == null : !pt.IsInstanceOfType(args[i])) goto other;
-                }
-                return 0;
-            }
-            other:
-            if (ps.Length == 0) return 1;
-            if (args.Length == 0 && ps.Length == 1) return 2;
-            return -1;
+            if (parameters.Length != args.Length) return false;
+            for (int i = 0; i < args.Length; i++)
+                if (!parameters[i].IsInstanceOfType(args[i])) return false;
+            return true;
         }
 
         internal static MethodInfo FindMethod(Type type, string name, object[] args)
         {
-            if (args.Length == 0 && noArgs.TryGetValue((type, name), out MethodInfo cached)) return cached;
-            MethodInfo best = null;
-            int bestScore = int.MaxValue;
-            Type level = null;
-            foreach (MethodInfo m in Candidates(type, name))
-            {
-                if (best != null && m.DeclaringType != level) break;
-                int s = Score(m, args);
-                if (s >= 0 && s < bestScore) { best = m; bestScore = s; level = m.DeclaringType; }
-            }
-            if (args.Length == 0) noArgs[(type, name)] = best;
-            return best;
+            foreach (var (m, parameters) in Candidates(type, name))
+                if (Takes(parameters, args)) return m;
+            return null;
         }
 
         internal static object Invoke(MonoBehaviour target, MethodInfo m, object[] args)
         {
-            int n = m.GetParameters().Length;
-            object[] callArgs = n == 0 ? null : n == args.Length ? args
-                : new[] { m.GetParameters()[0].ParameterType.IsValueType ? Activator.CreateInstance(m.GetParameters()[0].ParameterType) : null };
-            try { return m.Invoke(target, callArgs); }
+            try { return m.Invoke(target, args); }
             catch (TargetInvocationException e) { ScriptException(e.InnerException ?? e); return null; }
         }
 
@@ -247,23 +213,22 @@ namespace UnityEngine
             Debug.LogException(e);
         }
 
-        // Calls the message on the behaviour; a method returning IEnumerator starts as a coroutine.
-        internal static bool Call(MonoBehaviour mb, string name, object[] args)
+        // Calls the message on the behaviour (the scripts' messages return nothing).
+        internal static bool Call(MonoBehaviour mb, string name, params object[] args)
         {
             MethodInfo m = FindMethod(mb.GetType(), name, args);
             if (m == null) return false;
-            if (Invoke(mb, m, args) is IEnumerator routine && !mb.destroyed && mb.gameObject.activeInHierarchy)
-                Scheduler.Start(mb, routine, null);
+            Invoke(mb, m, args);
             return true;
         }
 
         // To every script on the object (SendMessage reaches disabled scripts too, as Unity).
-        internal static bool SendToObject(GameObject go, string name, object[] args, bool enabledOnly)
+        internal static bool SendToObject(GameObject go, string name, object[] args)
         {
-            if (go.destroyed || !go.activeInHierarchy || go.IsPrefab) return false;
+            if (!InScene(go)) return false;
             bool received = false;
             foreach (Component c in go.components.ToArray())
-                if (c is MonoBehaviour mb && !mb.destroyed && (!enabledOnly || mb.enabled))
+                if (c is MonoBehaviour mb && !mb.destroyed)
                     received |= Call(mb, name, args);
             return received;
         }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Object.Instantiate, which copies a whole hierarchy and the
-// serialized fields of its components, re-pointing references inside the copy.
+// Stand-in for the Unity engine: Object.Instantiate of a GameObject, which copies its whole hierarchy
+// and the serialized fields of its components, re-pointing references inside the copy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,23 +13,21 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         static readonly Dictionary<Type, bool> plainCache = new Dictionary<Type, bool>();
 
-        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+        internal static GameObject Instantiate(GameObject src, Vector3? position, Quaternion? rotation)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null) return original.CloneAsset();
+            if (src == null) throw new ArgumentException("The Object you want to instantiate is null.");
 
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject clone = CopyTree(src, map);
             clone.name = src.name + "(Clone)";
-            foreach (var pair in new List<KeyValuePair<Object, Object>>(map))
+            foreach (var pair in map)
                 if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map, 0);
 
             Transform t = clone.transform, st = src.transform;
             t.localPosition = position ?? st.position;
             t.localRotation = rotation ?? st.rotation;
             Engine.Refresh(clone);
-            return original is GameObject ? clone : map[original];
+            return clone;
         }
 
         // Builds the copy without any message: objects, their activity, tags, layers, components.
@@ -39,7 +37,7 @@ namespace UnityEngine
             dst.SetActiveSilently(src.activeSelf);
             map[src] = dst;
             map[src.transform] = dst.transform;
-            foreach (Component c in src.components.ToArray())
+            foreach (Component c in src.components)
             {
                 if (c is Transform || c.destroyed) continue;
                 Component nc = dst.AddComponentSilently(c.GetType());

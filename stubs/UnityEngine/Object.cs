@@ -24,11 +24,9 @@ namespace UnityEngine
         public override int GetHashCode() => instanceId;
         public override string ToString() => $"{name} ({GetType().FullName})";
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Cloner.Instantiate(original, position, rotation);
-
-        internal virtual Object CloneAsset() { var c = (Object)MemberwiseClone(); c.m_Name = m_Name + "(Clone)"; return c; }
+        public static GameObject Instantiate(GameObject original) => Cloner.Instantiate(original, null, null);
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
+            => Cloner.Instantiate(original, position, rotation);
 
         public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object
         {
@@ -39,8 +37,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
             => Engine.FindObjects(typeof(T), includeInactive).ConvertAll(o => (T)o).ToArray();
     }
-
-    public enum SendMessageOptions { RequireReceiver = 0 }
 
     public sealed class GameObject : Object
     {
@@ -105,30 +101,27 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            var r = new List<T>(); Collect(r, includeInactive, false, true); return r.Count > 0 ? r[0] : default;
+            var r = new List<T>(); Collect(r, includeInactive, true); return r.Count > 0 ? r[0] : default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var r = new List<T>(); Collect(r, includeInactive, false); return r.ToArray(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var r = new List<T>(); Collect(r, includeInactive); return r.ToArray(); }
 
         // Depth first, this object first; inactive objects are skipped unless includeInactive.
-        void Collect<T>(List<T> result, bool includeInactive, bool selfOnly, bool firstOnly = false)
+        void Collect<T>(List<T> result, bool includeInactive, bool firstOnly = false)
         {
-            if (!selfOnly && !includeInactive && !activeInHierarchy) return;
+            if (!includeInactive && !activeInHierarchy) return;
             foreach (Component c in components)
                 if (!c.destroyed && c is T t) { result.Add(t); if (firstOnly) return; }
-            if (selfOnly) return;
             foreach (Transform child in m_Transform)
             {
-                child.gameObject.Collect(result, includeInactive, false, firstOnly);
+                child.gameObject.Collect(result, includeInactive, firstOnly);
                 if (firstOnly && result.Count > 0) return;
             }
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName)
         {
-            if (!Engine.SendToObject(this, methodName, value == null ? Array.Empty<object>() : new[] { value }, false)
-                && options == SendMessageOptions.RequireReceiver)
+            if (!Engine.SendToObject(this, methodName, Array.Empty<object>()))
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
 
@@ -163,7 +156,7 @@ namespace UnityEngine
         public string tag { get => m_GameObject.tag; }
 
         // Engine-side reaction when the component starts / stops being live in the scene
-        // (audio playOnAwake, animation, ...).
+        // (a script's OnEnable / OnDisable, audio playOnAwake, ...).
         internal virtual bool WantsLive => true;
         internal virtual void EngineEnable() { }
         internal virtual void EngineDisable() { }
@@ -190,17 +183,18 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awakeCalled, onEnableCalled, startCalled;
+        internal bool awakeCalled, startCalled;
+
+        internal override void EngineEnable() => Engine.Call(this, "OnEnable");
+        internal override void EngineDisable() => Engine.Call(this, "OnDisable");
 
         public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            object[] args = value == null ? Array.Empty<object>() : new[] { value };
-            var m = Engine.FindMethod(GetType(), methodName, args);
+            var m = Engine.FindMethod(GetType(), methodName, Array.Empty<object>());
             if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
             if (!gameObject.activeInHierarchy) { Scheduler.InactiveError(this, methodName); return null; }
-            IEnumerator routine = Engine.Invoke(this, m, args) as IEnumerator;
+            IEnumerator routine = Engine.Invoke(this, m, Array.Empty<object>()) as IEnumerator;
             return routine == null ? null : Scheduler.Start(this, routine, methodName);
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: plain physics. Axis-aligned box colliders (rotation ignored),
-// trigger enter / exit between overlapping boxes, raycasts, and rigidbodies moved by velocity,
+// trigger enter between boxes that start to overlap, raycasts, and rigidbodies moved by velocity,
 // gravity and forces.
 using System;
 using System.Collections.Generic;
@@ -75,7 +75,7 @@ namespace UnityEngine
         [SerializeField] float m_AngularDrag = 0.05f;
         [SerializeField] bool m_UseGravity = true;
         [SerializeField] bool m_IsKinematic;
-        Vector3 pendingAcceleration, pendingAngularAcceleration;
+        Vector3 pendingAcceleration;
 
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
@@ -84,7 +84,7 @@ namespace UnityEngine
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
 
         // Force / Acceleration act over the next physics step; Impulse / VelocityChange at once.
-        // Force and Impulse are divided by the mass (for torque the mass stands in for the inertia).
+        // Force and Impulse are divided by the mass.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (m_IsKinematic) return;
@@ -97,16 +97,12 @@ namespace UnityEngine
             }
         }
 
+        // Torque only as an impulse, the one mode the scripts use (the mass stands in for the inertia).
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
+            if (mode != ForceMode.Impulse) throw new NotSupportedException($"AddTorque with ForceMode.{mode}");
             if (m_IsKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: pendingAngularAcceleration += torque / m_Mass; break;
-                case ForceMode.Acceleration: pendingAngularAcceleration += torque; break;
-                case ForceMode.Impulse: angularVelocity = ClampSpin(angularVelocity + torque / m_Mass); break;
-                case ForceMode.VelocityChange: angularVelocity = ClampSpin(angularVelocity + torque); break;
-            }
+            angularVelocity = ClampSpin(angularVelocity + torque / m_Mass);
         }
 
         public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
@@ -116,12 +112,12 @@ namespace UnityEngine
         internal void Integrate(float dt)
         {
             if (dt <= 0f) return;   // paused: forces wait for the next step
-            Vector3 acc = pendingAcceleration, angAcc = pendingAngularAcceleration;
-            pendingAcceleration = pendingAngularAcceleration = Vector3.zero;
+            Vector3 acc = pendingAcceleration;
+            pendingAcceleration = Vector3.zero;
             if (m_IsKinematic) return;
             Vector3 v = velocity + acc * dt + (m_UseGravity ? Physics.gravity * dt : Vector3.zero);
             velocity = v;
-            Vector3 w = ClampSpin((angularVelocity + angAcc * dt) * Math.Max(0f, 1f - m_AngularDrag * dt));
+            Vector3 w = ClampSpin(angularVelocity * Math.Max(0f, 1f - m_AngularDrag * dt));
             angularVelocity = w;
             transform.position += v * dt;
             if (w.sqrMagnitude > 0f)
@@ -147,7 +143,7 @@ namespace UnityEngine
         {
             var list = new List<Collider>();
             foreach (Component c in Engine.components)
-                if (c is Collider col && !col.destroyed && col.enabled && col.gameObject.activeInHierarchy && !col.gameObject.IsPrefab)
+                if (c is Collider col && col.engineLive && col.enabled)
                     list.Add(col);
             return list;
         }
@@ -156,16 +152,15 @@ namespace UnityEngine
             => a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
 
         // One physics step: bodies move, then every pair of boxes that starts to overlap gets
-        // OnTriggerEnter (both sides), a pair that stops gets OnTriggerExit.
+        // OnTriggerEnter (both sides).
         internal static void Simulate(float dt)
         {
-            foreach (Component c in Engine.components.ToArray())
-                if (c is Rigidbody rb && !rb.destroyed && rb.gameObject.activeInHierarchy && !rb.gameObject.IsPrefab)
+            foreach (Component c in Engine.components)
+                if (c is Rigidbody rb && rb.engineLive)
                     rb.Integrate(dt);
 
             List<Collider> cols = ActiveColliders();
             var bounds = cols.ConvertAll(c => c.bounds);
-            var active = new HashSet<int>(cols.ConvertAll(c => c.GetInstanceID()));
             var now = new Dictionary<(int, int), (Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();
             for (int i = 0; i < cols.Count; i++)
@@ -181,22 +176,18 @@ namespace UnityEngine
                     now[key] = (a, b);
                     if (!overlapping.ContainsKey(key)) entered.Add((a, b));
                 }
-            var exited = new List<(Collider, Collider)>();
-            foreach (var pair in overlapping)
-                if (!now.ContainsKey(pair.Key) && active.Contains(pair.Key.Item1) && active.Contains(pair.Key.Item2)) exited.Add(pair.Value);
             overlapping.Clear();
             foreach (var pair in now) overlapping[pair.Key] = pair.Value;
-            foreach (var (a, b) in entered) { Notify(a, b, "OnTriggerEnter"); Notify(b, a, "OnTriggerEnter"); }
-            foreach (var (a, b) in exited) { Notify(a, b, "OnTriggerExit"); Notify(b, a, "OnTriggerExit"); }
+            foreach (var (a, b) in entered) { Notify(a, b); Notify(b, a); }
         }
 
         // To the collider's object and to its rigidbody's object; disabled scripts get it too, as Unity.
-        static void Notify(Collider self, Collider other, string message)
+        static void Notify(Collider self, Collider other)
         {
             if (self.destroyed || other.destroyed) return;
-            Engine.SendToObject(self.gameObject, message, new object[] { other }, false);
+            Engine.SendToObject(self.gameObject, "OnTriggerEnter", new object[] { other });
             Rigidbody rb = self.attachedRigidbody;
-            if (rb != null && rb.gameObject != self.gameObject) Engine.SendToObject(rb.gameObject, message, new object[] { other }, false);
+            if (rb != null && rb.gameObject != self.gameObject) Engine.SendToObject(rb.gameObject, "OnTriggerEnter", new object[] { other });
         }
 
         // Nearest box on the mask's layers; a box the ray starts inside is not hit (as PhysX).
@@ -221,7 +212,6 @@ namespace UnityEngine
         {
             distance = 0f;
             float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;
-            int axis = -1;
             Vector3 o = ray.origin, d = ray.direction, min = b.min, max = b.max;
             for (int i = 0; i < 3; i++)
             {
@@ -232,11 +222,11 @@ namespace UnityEngine
                 }
                 float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
                 if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > tNear) { tNear = t1; axis = i; }
+                if (t1 > tNear) tNear = t1;
                 if (t2 < tFar) tFar = t2;
                 if (tNear > tFar) return false;
             }
-            if (axis < 0 || tNear < 0f) return false;
+            if (tNear < 0f) return false;
             distance = tNear;
             return true;
         }

@@ -20,12 +20,9 @@ namespace UnityEngine
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
         public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; foreach (var p in source.properties) properties[p.Key] = p.Value; }
 
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public Texture GetTexture(string name) => properties.TryGetValue(name, out object v) ? v as Texture : null;
-
-        internal override Object CloneAsset() => new Material(this) { name = name + "(Clone)" };
     }
 
     public class Renderer : Component

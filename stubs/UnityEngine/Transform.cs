@@ -68,9 +68,7 @@ namespace UnityEngine
             if (p != null && p.IsChildOf(this)) { Debug.LogError("Cannot parent a transform under itself or its children."); return; }
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
-            m_Parent?.children.Remove(this);
-            m_Parent = p;
-            p?.children.Add(this);
+            SetParentSilently(p);
             if (worldPositionStays)
             {
                 position = pos;
