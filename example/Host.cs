@@ -78,8 +78,7 @@ public class Host
             case "show":
                 return Screen();
             case "quit":
-                Engine.Broadcast("OnApplicationQuit");
-                Engine.QuitRequested = true;
+                Application.Quit();
                 return "Bye.";
         }
         return "Unknown command: " + words[0] + " (type help).";

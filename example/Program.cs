@@ -20,5 +20,7 @@ public static class Program
         {
             Console.WriteLine(host.Execute(line));
         }
+        // The end of the typed input ends the app as a quit does.
+        Application.Quit();
     }
 }

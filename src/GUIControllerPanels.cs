@@ -103,7 +103,6 @@ public partial class GUIController : MonoBehaviour
 		void Start ()
 		{
 				OpenPanelIni ();
-				UpdateTotals ();
 				SetHighScore (GameData.LoadHighScore ());
 				UpdateSoundBtt ();
 				language.text = LocalizationManager.CurrentLanguage;
@@ -174,6 +173,7 @@ public partial class GUIController : MonoBehaviour
 		{
 				HideAll ();
 				panelIni.SetActive (true);
+				UpdateTotals ();
 				FreeBox ();
 				bridge.logScreenGoogleAnalytics ("Main Menu");
 		}
@@ -615,7 +615,9 @@ public partial class GUIController : MonoBehaviour
 		}
 
 		// The consumables panel holds the run; closing it resumes it with the countdown, and the
-		// chosen item is used once the run goes on (ShopCharacter's coroutines wait for it).
+		// chosen item is used once the run goes on (ShopCharacter's coroutines wait for it). They run
+		// here, so a run left in pause keeps the item waiting for the next run (StartAnimation stops
+		// ShopCharacter's own coroutines).
 		public void OpenPanelConsumibles ()
 		{
 				StopResume ();
@@ -638,19 +640,19 @@ public partial class GUIController : MonoBehaviour
 
 		public void UseImpulse ()
 		{
-				ShopCharacter.instance.StartCoroutine (ShopCharacter.instance.UseImpulse ());
+				StartCoroutine (ShopCharacter.instance.UseImpulse ());
 				ClosePanelConsumibles ();
 		}
 
 		public void UseShield ()
 		{
-				ShopCharacter.instance.StartCoroutine (ShopCharacter.instance.UseShield ());
+				StartCoroutine (ShopCharacter.instance.UseShield ());
 				ClosePanelConsumibles ();
 		}
 
 		public void UseFullMultiply ()
 		{
-				ShopCharacter.instance.StartCoroutine (ShopCharacter.instance.UseFullMultiply ());
+				StartCoroutine (ShopCharacter.instance.UseFullMultiply ());
 				ClosePanelConsumibles ();
 		}
 
@@ -672,10 +674,12 @@ public partial class GUIController : MonoBehaviour
 				saveMeTime.text = "" + secondsLeft;
 		}
 
+		// A paid save me has spent saved bills: the totals show what is left.
 		public void SaveMeOff ()
 		{
 				panelSaveMe.SetActive (false);
 				panelGame.SetActive (true);
+				UpdateTotals ();
 		}
 
 		public void OpenPanelScore ()

@@ -172,8 +172,8 @@ public class GameController : MonoBehaviour
         }
 
         GameAttribute attribute = GameAttribute.gameAttribute;
+        // A run left in pause stays paused until the next one, so a consumable chosen in it waits.
         attribute.isPlaying = false;
-        attribute.pause = false;
         attribute.suspended = false;
         Time.timeScale = 1;
         StopSaveMeCountDown();

@@ -1706,9 +1706,7 @@ public class ShopCharacter : MonoBehaviour
     }
 
     /// <summary>
-    /// StopAllCoroutines also ends InitParticles and any pending UseImpulse, UseShield or
-    /// UseFullMultiply on this behaviour. A consumable that is still waiting is then never spent,
-    /// and its using flag stays true.
+    /// StopAllCoroutines also ends InitParticles.
     /// </summary>
     public void StartAnimation()
     {

@@ -77,6 +77,9 @@ public class AppTests
         Play.Press("OnClickPlay");
         Assert.True(GUIController.instance.panelNews.activeSelf);
         Assert.False(AppEventHandler.FirstTimeNewVersion());
+        // Quitting keeps the version the news were shown for: the next start shows none.
+        Application.Quit();
+        Play.Restart();
         foreach (string button in new[] { "OnClickMMCloseNews", "OnClickGPPause", "OnClickGPHome", "OnClickPlay" })
             Play.Press(button);
         Assert.False(GUIController.instance.panelNews.activeSelf);

@@ -99,6 +99,12 @@ public class MenuTests
         Assert.Equal("Spanish", Gui.language.text);
         Play.Press("OnClickOpenPlayer");
         Assert.Equal("TU PILOTO", Gui.carPrices[0].text);
+
+        // The next start is in the chosen language, bike names too.
+        Application.Quit();
+        Play.Restart();
+        Play.Press("OnClickOpenPlayer");
+        Assert.Equal("Saltasenderos", Gui.carNames[1].text);
     }
 
     // The language rule: past the last language it wraps to the first, and so does an unknown one.

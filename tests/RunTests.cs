@@ -127,9 +127,15 @@ public class RunTests
         Engine.RunSeconds(Game.resumeTime + 0.1f);
         Assert.False(bike.IsFullMultiplyActive());
 
-        // A shield takes the next bomb, and only that one.
+        // A shield chosen in a run left in pause waits on the menu for the next run, where it takes
+        // the next bomb, and only that one.
+        Play.Press("OnClickGPOpenConsumibles");
         Play.Press("OnClickGPUseShield");
-        Engine.RunSeconds(Game.resumeTime + 0.1f);
+        Play.Press("OnClickGPPause");
+        Play.Press("OnClickGPHome");
+        Engine.RunSeconds(1f);
+        Assert.Equal(1, GameData.LoadShields());
+        bike = BeginRun();
         Assert.True(bike.IsShieldActive() && GameData.LoadShields() == 0);
         DropBombOn(bike);
         Assert.True(Run.life > 0 && !bike.IsShieldActive());

@@ -77,6 +77,7 @@ public class SaveMeTests
         int cost = Game.GetSaveMeCost();
         Play.Press("OnClickGPSaveMe");
         Assert.True(GameData.LoadBill() == 20 - cost && Run.bill == 2);
+        Assert.Equal("" + (20 - cost), Gui.totalBills.text);
         Play.Restart();
         Assert.Equal(20 - cost, GameData.LoadBill());
 

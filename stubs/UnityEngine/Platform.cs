@@ -21,7 +21,13 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
 
-        public static void Quit() => Engine.QuitRequested = true;
+        // As Unity does, the scripts get OnApplicationQuit before the app ends; a second Quit does nothing.
+        public static void Quit()
+        {
+            if (Engine.QuitRequested) return;
+            Engine.QuitRequested = true;
+            Engine.Broadcast("OnApplicationQuit");
+        }
 
         internal static void Clear()
         {
