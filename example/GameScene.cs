@@ -36,6 +36,18 @@ public static class GameScene
         "panelReward: rewardName rewardAmount rewardSprite",
     };
 
+    // The GUICallbacks method that each of these buttons calls (its On Click in the scene); the
+    // bike and skin cards call OnClickMMBuyCar and OnClickMMBuySkin.
+    static readonly Dictionary<string, string> OnClick = new Dictionary<string, string> {
+        { "nitroButton", "OnClickMMUpgradeNitro" }, { "magnetButton", "OnClickMMUpgradeMagnet" }, { "multScoreButton", "OnClickMMUpgradeMultScore" },
+        { "freeBoxBtt", "OnClickMMFreeBox" }, { "buyMissionButtons", "OnClickMMBuyMission" }, { "buyCoinsButtons", "OnClickPackCoins" },
+        { "buyBillsButtons", "OnClickPackBills" }, { "bannersBtt", "OnClickPack" }, { "soundBtt", "OnClickSound" }, { "mailBtt", "OnClickMail" },
+        { "facebookBtt", "OnClickFacebookButton" }, { "twitterBtt", "OnClickTwitterButton" }, { "googlePlusBtt", "OnClickGoogleButton" },
+    };
+
+    // The buttons that call each callback.
+    public static readonly Dictionary<string, List<UIButton>> Buttons = new Dictionary<string, List<UIButton>>();
+
     // A new world with the scene loaded; progress is read from the PlayerPrefs file. The platform
     // is the one the device reports from the start (the scripts read it in Awake).
     public static void Load(RuntimePlatform platform = RuntimePlatform.WindowsEditor)
@@ -55,6 +67,7 @@ public static class GameScene
 
     static void Build()
     {
+        Buttons.Clear();
         Bridge bridge = Make<Bridge>("Bridge");
         Make<LanguageSource>("Localization");
         Make<AlleTro.Timer.TimerManager>("TimerManager");
@@ -250,7 +263,7 @@ public static class GameScene
             go.AddComponent<TweenPosition>();
             go.AddComponent<TweenScale>();
             if (type == typeof(UIButton) || name.Contains("Btt") || name.Contains("Button"))
-                go.AddComponent<UIButton>();
+                Wire(OnClick.ContainsKey(name) ? OnClick[name] : null, go.AddComponent<UIButton>());
             entries.SetValue(type == typeof(GameObject) ? go : (object)go.GetComponent(type) ?? go.AddComponent(type), i);
             first = first ?? go;
         }
@@ -268,12 +281,21 @@ public static class GameScene
         {
             GameObject card = Child(grid, kind + "Card" + (i + 1).ToString("00"));
             card.transform.localPosition = new Vector3(i * 3f, 0f, 0f);
-            card.AddComponent<UIButton>();
+            Wire("OnClickMMBuy" + kind, card.AddComponent<UIButton>());
             for (int a = 0; a < names.Length; a++)
                 arrays[a].SetValue(Child(card, kind + names[a].TrimEnd('s')).AddComponent(arrays[a].GetType().GetElementType()), i);
         }
         for (int a = 0; a < names.Length; a++)
             typeof(GUIController).GetField(kind.ToLower() + names[a]).SetValue(gui, arrays[a]);
+    }
+
+    static void Wire(string callback, UIButton button)
+    {
+        if (callback == null)
+            return;
+        if (!Buttons.ContainsKey(callback))
+            Buttons[callback] = new List<UIButton>();
+        Buttons[callback].Add(button);
     }
 
     static void BuildBosses()

@@ -2,6 +2,7 @@
 // open dialog, the app sent to the background and back, the device's platform and network, and
 // what the screen shows.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
@@ -10,7 +11,7 @@ using UnityEngine;
 public class Host
 {
     public const string Help =
-        "press METHOD [BUTTON]  press a button: a GUICallbacks method, with the button's name where it reads it\n" +
+        "press METHOD [BUTTON]  press a button: a GUICallbacks OnClick method, with the button's name where several call it\n" +
         "frames N | seconds S   run N frames or S seconds\n" +
         "key Escape|Left|Right  press a key\n" +
         "yes | no               answer the open dialog\n" +
@@ -84,20 +85,41 @@ public class Host
         return "Unknown command: " + words[0] + " (type help).";
     }
 
-    // As NGUI does: UIButton.current is the pressed button while its callback runs, and a card
-    // pressed in a shop grid is first centred.
+    // As NGUI does: a press goes through the button that calls the callback (the named one, or the
+    // only one), a disabled button or one not shown sends no click, and the phone's open message
+    // box takes every press. UIButton.current is the pressed button while its callback runs, and a
+    // card pressed in a shop grid is first centred.
     public string Press(string method, string buttonName)
     {
-        MethodInfo callback = typeof(GUICallbacks).GetMethod(method ?? string.Empty, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+        MethodInfo callback = method.StartsWith("OnClick") ? typeof(GUICallbacks).GetMethod(method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null) : null;
         if (callback == null)
-            return "No button calls " + method + ".";
+            return "No button calls '" + method + "' (press takes a GUICallbacks OnClick method).";
+        if (Dialog.Current != null)
+            return "A dialog is open: answer it first (yes or no).";
+        List<UIButton> wired;
+        GameScene.Buttons.TryGetValue(method, out wired);
         UIButton button = null;
+        if (buttonName == null && wired != null)
+        {
+            if (wired.Count > 1)
+                return method + " is on several buttons: name the one pressed (" + wired[0].name + " ... " + wired[wired.Count - 1].name + ").";
+            button = wired[0];
+        }
         if (buttonName != null)
         {
             GameObject pressed = GameObject.Find(buttonName);
             button = pressed != null ? pressed.GetComponent<UIButton>() : null;
             if (button == null)
                 return "No button " + buttonName + " on the screen.";
+            if (wired != null && !wired.Contains(button))
+                return buttonName + " does not call " + method + ".";
+        }
+        if (button != null && !button.gameObject.activeInHierarchy)
+            return button.name + " is not on the screen.";
+        if (button != null && !button.isEnabled)
+            return button.name + " is disabled.";
+        if (buttonName != null)
+        {
             GUIGrid grid = button.transform.parent.GetComponent<GUIGrid>();
             if (grid != null)
             {

@@ -18,7 +18,15 @@ public static class Program
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
-            Console.WriteLine(host.Execute(line));
+            // A typed line that breaks is reported and the game goes on.
+            try
+            {
+                Console.WriteLine(host.Execute(line));
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Error: " + (e.InnerException ?? e).Message);
+            }
         }
         // The end of the typed input ends the app as a quit does.
         Application.Quit();

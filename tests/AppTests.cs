@@ -142,6 +142,7 @@ public class AppTests
         Play.Press("OnClickMMCrossPromotionDown");
         Play.Press("OnClickOMRateUs");
         Assert.Equal(0, UniRate.Instance.Prompts);
+        Play.Press("OnClickOpenOptions");
         Play.Press("OnClickMail");
         Play.Press("OnClickFacebookButton");
         Background(true);

@@ -137,6 +137,7 @@ public class MenuTests
         Play.Restart();
         Assert.False(GameData.LoadSound());
         Assert.True(AudioListener.pause);
+        Play.Press("OnClickOpenOptions");
         Play.Press("OnClickSound");
         Assert.False(AudioListener.pause);
         Assert.Equal("SoundOn", Gui.soundBtt.normalSprite);

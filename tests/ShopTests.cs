@@ -202,7 +202,7 @@ public class ShopTests
         Assert.Equal("---", Gui.multScorePrice.text);
         Assert.Equal(Color.grey, Gui.multScorePrice.color);
         Assert.False(Gui.multScoreButton.isEnabled || Gui.multScoreBillPrice.gameObject.activeSelf);
-        Play.Press("OnClickMMUpgradeMultScore");
+        GUICallbacks.instance.OnClickMMUpgradeMultScore();
         Assert.True(GameData.LoadMultScoreLevel(0) == 5 && GameData.LoadBill() == 80);
 
         // Another bike has its own levels.
