@@ -114,7 +114,11 @@ public class BossManager : MonoBehaviour
     public void ResetAll()
     {
         TimerManager.Instance.RemoveAllTimersFrom( this );
+        // A boss still waiting for the pattern system is dropped too.
+        StopAllCoroutines();
+        showingBoss = false;
         bossAppearances = 0;
+        hasFirstBossAppeared = false;
         SoundManager.Instance.ChangeMusic( "MainMusic" );
         // A run left during a fight: the boss's timers and perception are stopped before it is parked.
         if( selectedBoss != null )
@@ -244,6 +248,8 @@ public class BossManager : MonoBehaviour
                 bossAppearances--;
             }
 
+            // A boss still waiting for the pattern system comes with the timer only.
+            StopAllCoroutines();
             PatternSystem.instance.ShouldInstantiateItems = false;
             TimerManager.Instance.AddTimer( 3f, showRandomBoss, this );
         }

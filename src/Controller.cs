@@ -194,7 +194,7 @@ public class Controller : MonoBehaviour
     {
         impulseTimeLeft = 0f;
         // Run on SoundManager, so the fade goes on when this bike is disabled.
-        SoundManager.Instance.StartCoroutine(SoundManager.Instance.StopNitro());
+        SoundManager.Instance.StartCoroutine("StopNitro");
     }
 
     public bool IsImpulseActive()

@@ -15,6 +15,17 @@ public class PullObject : MonoBehaviour
         AlleTro.Timer.TimerManager.Instance.AddTimer(2, RaiseBecameInvisibleEvent, this);        
     }
 
+    // Seen again, or taken back by the pool, before the delay ran out: the delay is dropped.
+    void OnBecameVisible()
+    {
+        AlleTro.Timer.TimerManager.Instance.RemoveAllTimersFrom(this);
+    }
+
+    void OnDisable()
+    {
+        AlleTro.Timer.TimerManager.Instance.RemoveAllTimersFrom(this);
+    }
+
     public void RaiseBecameInvisibleEvent()
     {
         OnObjectBecameInvisible(this);

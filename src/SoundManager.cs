@@ -255,6 +255,8 @@ public class SoundManager : MonoBehaviour
 		{
 			if(GameData.LoadSound())
 			{
+				// A fade still running from the last nitro would lower and stop this one.
+				StopCoroutine("StopNitro");
 				PlayNitroStart();
 				nitroSound.volume = volumeNitro;
 				nitroSound.Play();

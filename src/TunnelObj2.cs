@@ -20,7 +20,7 @@ public class TunnelObj2 : MonoBehaviour {
 	
 		if(enabled)
 		{
-			transform.Translate(speed * transform.forward, Space.Self);
+			transform.Translate(Vector3.forward * speed * Time.deltaTime, Space.Self);
 		}
 	}
 
@@ -38,6 +38,6 @@ public class TunnelObj2 : MonoBehaviour {
 	public void Disable()
 	{
 		enabled = false;
-		model.SetActive(true);
+		model.SetActive(false);
 	}
 }

@@ -31,12 +31,12 @@ public class User
     private void fetchUserId()
     {
         string fetchedId = PlayerPrefs.GetString("UserId", string.Empty);
+        id = fetchedId;
         if(string.IsNullOrEmpty(fetchedId))
         {   
             generateUserId();
         }
         Debug.Log(fetchedId + " saved");
-        id = fetchedId;
     }
 
     /// <summary>

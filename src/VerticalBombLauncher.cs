@@ -55,8 +55,8 @@ public class VerticalBombLauncher : BombLauncher
         if( bomb == null )
             setBombAtLaunchPosition();
 
-        triggerAnimation( "OnBombArmed" );
-        triggerAnimationOnLauncher( "OnBombArmed" );
+        // The new bomb and the launcher are armed; the falling bomb is not.
+        base.triggerAnimation( "OnBombArmed" );
         TimerManager.Instance.AddTimer( 0.4f, OnBombArmed, this );
     }
 

@@ -130,6 +130,15 @@ public class AppTests
         Dialog.Current.Answer(true);
         Engine.Run(2);
         Assert.Equal(50000, Bridge.Scores[AppEventHandler.LeaderboardId]);
+
+        // A failed sign-in leaves the player signed out and the board not shown.
+        Bridge.DisconnectPlayerForTest();
+        Engine.Step();
+        Play.Press("OnClickOMLeaderboard");
+        Dialog.Current.Answer(true);
+        UnityEngine.Object.FindObjectOfType<AppEventHandler>().OnGameCenterAuth(false);
+        Assert.False(AppEventHandler.IsPlayerGameCenterAuthenticated());
+        Assert.Equal(3, Count(show));
     }
 
     // Job 23: cross-promotion, rate, mail and the social buttons with their reward.

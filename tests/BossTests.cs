@@ -99,6 +99,15 @@ public class BossTests
         Engine.RunSeconds(0.2f);
         Assert.True(Bosses.BossIsOnScene);
         Assert.Equal(2, Bosses.GameLevel);
+
+        // A new game's first boss waits 20 s again.
+        Play.Press("OnClickGPPause");
+        Play.Press("OnClickGPBack");
+        Play.Press("OnClickPlay");
+        Engine.RunSeconds(19.9f);
+        Assert.False(Bosses.BossIsOnScene);
+        Engine.RunSeconds(0.2f);
+        Assert.True(Bosses.BossIsOnScene);
     }
 
     // Rule: a save me aborts the boss and brings one back 3 s later at the same difficulty; a run

@@ -43,6 +43,20 @@ public class PropTests
         Assert.True(first.activeSelf);
         Engine.RunSeconds(0.2f);
         Assert.False(first.activeSelf);
+        // Seen again, or taken back and lent again, within the 2 s: it stays.
+        first.transform.position = bike.position + Vector3.forward * 50;
+        first.SetActive(true);
+        first.SendMessage("OnBecameInvisible");
+        Engine.RunSeconds(1f);
+        first.SendMessage("OnBecameVisible");
+        Engine.RunSeconds(1.1f);
+        Assert.True(first.activeSelf);
+        first.SendMessage("OnBecameInvisible");
+        Engine.RunSeconds(1f);
+        first.SetActive(false);
+        first.SetActive(true);
+        Engine.RunSeconds(1.1f);
+        Assert.True(first.activeSelf);
         second.transform.position = bike.position - Vector3.forward * 4.5f;
         second.SetActive(true);
         Engine.Step();
@@ -167,6 +181,8 @@ public class PropTests
             Assert.Equal(body.enabled ? -1.5f : 1f, tireWheel.GetSpeed());
             shown2 += prop2.model.activeSelf ? 1 : 0;
             Assert.Equal(prop2.model.activeSelf, prop.transform.position.z != 0f);
+            prop2.Disable();
+            Assert.False(prop2.model.activeSelf);
             tunnelCar.Disable();
             z = tunnelCar.transform.position.z;
             eulers = tire.transform.localEulerAngles;

@@ -50,12 +50,19 @@ public class SoundTests
         float volume = Sound.nitroSound.volume;
         Sound.PlayNitro();
         Assert.True(Sound.nitroStartSound.isPlaying && Sound.nitroSound.isPlaying);
-        Sound.StartCoroutine(Sound.StopNitro());
+        Sound.StartCoroutine("StopNitro");
         Engine.Run(50);
         Assert.True(Sound.nitroSound.isPlaying && Sound.nitroSound.volume < volume);
         Engine.Run(60);
         Assert.False(Sound.nitroSound.isPlaying);
         Sound.PlayNitro();
+        Assert.Equal(volume, Sound.nitroSound.volume);
+
+        // Nitro again within the fade: the fade ends, and the new nitro keeps its full volume.
+        Sound.StartCoroutine("StopNitro");
+        Engine.Run(50);
+        Sound.PlayNitro();
+        Engine.Run(10);
         Assert.Equal(volume, Sound.nitroSound.volume);
     }
 

@@ -29,4 +29,20 @@ public class TimerTests
         Engine.RunSeconds(1.01f);
         Assert.Equal(new[] { "other", "other" }, fired);
     }
+
+    // Rule: a timer of no time fires at the next update, a periodic one shorter than a frame
+    // fires every frame, and a callback that removes its owner's timers skips no later timer.
+    [Fact]
+    public void ShortTimersFireAndRemovingTimersInACallbackSkipsNoOther()
+    {
+        Play.Start();
+        Play.Press("OnClickPlay");
+        List<string> fired = new List<string>();
+        Component owner = GameController.Instance, other = GameAttribute.gameAttribute;
+        TimerManager.Instance.AddTimer(0.005f, () => fired.Add("periodic"), other, true);
+        TimerManager.Instance.AddTimer(0f, () => { fired.Add("now"); TimerManager.Instance.RemoveAllTimersFrom(owner); }, owner);
+        TimerManager.Instance.AddTimer(0f, () => fired.Add("other"), other);
+        Engine.Run(3);
+        Assert.Equal(new[] { "periodic", "now", "other", "periodic", "periodic" }, fired);
+    }
 }

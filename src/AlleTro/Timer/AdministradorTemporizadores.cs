@@ -3,12 +3,14 @@ using UnityEngine;
 namespace AlleTro.Timer
 {
     /// <summary>
-    /// One countdown. A one-shot timer fires once and then stays out of date.
+    /// One countdown. A one-shot timer fires once and then stays out of date; a periodic one
+    /// stays until its owner's timers are removed.
     /// </summary>
     class Timer
     {
         TimeOutEventHandler timeOutCallback;
         bool isPeriodic;
+        bool outOfDate;
         float timeOut;
         float timePassedSinceTimerStart;
 
@@ -33,8 +35,13 @@ namespace AlleTro.Timer
         {
             get
             {
-                return timePassedSinceTimerStart >= timeOut;
+                return outOfDate;
             }
+        }
+
+        internal void Cancel()
+        {
+            outOfDate = true;
         }
 
         void onTimeOut()
@@ -44,9 +51,11 @@ namespace AlleTro.Timer
             {
                 // Keeps the overshoot: with timeOut 2 and 2.1 elapsed, the next period starts at
                 // 0.1. It fires at most once per update, so a frame with deltaTime 5 on a period
-                // of 2 leaves 3 elapsed and the timer is dropped.
+                // of 2 leaves 3 elapsed and the next update fires it again.
                 timePassedSinceTimerStart -= timeOut;
             }
+            else
+                outOfDate = true;
         }
     }
 
@@ -70,7 +79,9 @@ namespace AlleTro.Timer
 
         public void RemoveAllTimersFrom(Component owner)
         {
-            timers.RemoveAll(pair => pair.Key == owner);
+            // Cancelled here and dropped in LateUpdate, so a callback that removes timers shifts
+            // no later timer out of this frame's update.
+            timers.ForEach(pair => { if (pair.Key == owner) pair.Value.Cancel(); });
         }
 
         void Awake()
