@@ -6,7 +6,7 @@ using Parse;
 using UnityEngine;
 using Xunit;
 
-// Jobs 21 to 25: the app and the phone's services (pause and quit, news, leaderboard, links, ads, user id).
+// The app and the phone's services (pause and quit, news, leaderboard, links, ads, user id).
 public class AppTests
 {
     static void Background(bool background)
@@ -20,7 +20,7 @@ public class AppTests
         return Bridge.Requests.FindAll(r => r.StartsWith(request)).Count;
     }
 
-    // Job 21: the app in the background and back (Android), and Escape.
+    // The app in the background and back (Android), and Escape.
     [Fact]
     public void BackgroundSavesNotifiesAndSuspendsTheRunEscapeAsksToQuit()
     {
@@ -59,7 +59,7 @@ public class AppTests
         Assert.Equal(8, Bridge.ScheduledNotifications.Count);
     }
 
-    // Job 21: a first start saves the version; after an update the news show once.
+    // A first start saves the version; after an update the news show once.
     [Fact]
     public void NewsShowOnceAfterAnUpdate()
     {
@@ -89,7 +89,7 @@ public class AppTests
         Assert.False(AppEventHandler.FirstTimeNewVersion());
     }
 
-    // Job 22: the leaderboard, signing in, the score and the achievements.
+    // The leaderboard, signing in, the score and the achievements.
     [Fact]
     public void LeaderboardAsksToSignInAndSignInSyncsTheScore()
     {
@@ -141,7 +141,7 @@ public class AppTests
         Assert.Equal(3, Count(show));
     }
 
-    // Job 23: cross-promotion, rate, mail and the social buttons with their reward.
+    // Cross-promotion, rate, mail and the social buttons with their reward.
     [Fact]
     public void LinksOpenAndSocialButtonsRewardOnlyOnline()
     {
@@ -179,7 +179,7 @@ public class AppTests
             Assert.Contains(request, Bridge.Requests);
     }
 
-    // Job 24: ads on Android once the tutorial is done, silencing the game while they show.
+    // Ads on Android once the tutorial is done, silencing the game while they show.
     [Fact]
     public void AdsShowAfterStartOnTheMenuAndBetweenRaces()
     {
@@ -227,7 +227,7 @@ public class AppTests
         return user;
     }
 
-    // Job 25: the user id, saved, from the server's development versions, or a new Guid.
+    // The user id, saved, from the server's development versions, or a new Guid.
     [Fact]
     public void UserIdIsSavedTestOrANewGuid()
     {

@@ -3,7 +3,7 @@ using AlleTro;
 using UnityEngine;
 using Xunit;
 
-// Job 15: bombs, dropped by the scene's bosses or a BombThrower.
+// Bombs, dropped by the scene's bosses or a BombThrower.
 public class BombTests
 {
     class Scooter : Controller { }

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// Job 14: bosses, through BossManager and the scene's two bomber bosses.
+// Bosses, through BossManager and the scene's two bomber bosses.
 public class BossTests
 {
     static BossManager Bosses => BossManager.Instance;

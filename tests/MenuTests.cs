@@ -9,7 +9,7 @@ public class MenuTests
 {
     static GUIController Gui { get { return GUIController.instance; } }
 
-    // Job 1: start.
+    // Start.
     [Fact]
     public void StartOpensTheMenuWithTheSavedTotalsMainMusicAndTheFirstBikeAndSkin()
     {
@@ -86,7 +86,7 @@ public class MenuTests
         Assert.True(Gui.IsPanelMissionCollect() && !Gui.IsPanelMissionDaily());
     }
 
-    // Job 2: language.
+    // Language.
     [Fact]
     public void LanguageButtonShowsTheNextLanguageAndTextsAreInIt()
     {
@@ -121,7 +121,7 @@ public class MenuTests
         Assert.Equal("English", Gui.language.text);
     }
 
-    // Job 3: sound toggle.
+    // Sound toggle.
     [Fact]
     public void SoundButtonMutesSavesAndTheNextStartStaysMuted()
     {
@@ -145,7 +145,7 @@ public class MenuTests
         Assert.True(SoundManager.Instance.buySound.isPlaying);
     }
 
-    // Job 20: the menu showcase, the camera spring and the selected bike's lights, until the intro.
+    // The menu showcase, the camera spring and the selected bike's lights, until the intro.
     [Fact]
     public void MenuCameraSpringsAndBikeLightsBlinkUntilTheIntro()
     {

@@ -2,7 +2,7 @@ using AlleTro;
 using UnityEngine;
 using Xunit;
 
-// Job 7: missions, in groups of three (the scene's: impulse 1, shield 1, box 1; multiplier 1,
+// Missions, in groups of three (the scene's: impulse 1, shield 1, box 1; multiplier 1,
 // impulse 3, box 2; ...).
 public class MissionTests
 {

@@ -1,13 +1,13 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 16 (pools), 17 (chasing enemy) and 18 (traffic props and wheels), through the example's
+// Pools, the chasing enemy, and traffic props and wheels, through the example's
 // scene; the pool and the props are made here, as the level's patterns (not here) would hold them.
 public class PropTests
 {
     static GameController Game { get { return GameController.Instance; } }
 
-    // Job 16: pools.
+    // Pools.
     [Fact]
     public void APoolLendsFreeCopiesGrowsAndTakesThemBack()
     {
@@ -75,7 +75,7 @@ public class PropTests
         Assert.False(first.activeSelf);
     }
 
-    // Job 17: the chasing enemy takes the player's lane copyMovementDelay s after the player left
+    // The chasing enemy takes the player's lane copyMovementDelay s after the player left
     // its own, unless the player came back.
     [Fact]
     public void TheChasingEnemyFollowsBehindAndTakesThePlayersLaneLate()
@@ -104,7 +104,7 @@ public class PropTests
         Assert.False(enemy.gameObject.activeSelf);
     }
 
-    // Job 18: a car crossing the road, cars in a tunnel, wheels and the second kind of prop.
+    // A car crossing the road, cars in a tunnel, wheels and the second kind of prop.
     [Fact]
     public void TrafficPropsDriveOnlyInARunTurnAtTheRoadsEndsAndWheelsSpinNearThePlayer()
     {

@@ -2,7 +2,7 @@ using AlleTro.Timer;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12 (the run) and 9 (consumables in a run), through the example's scene.
+// The run and consumables in a run, through the example's scene.
 public class RunTests
 {
     static GameController Game { get { return GameController.Instance; } }
@@ -24,7 +24,7 @@ public class RunTests
         return GameController.Instance.GetPlayerController();
     }
 
-    // Job 12: intro, running, lanes, pause and resume, background, home and back.
+    // Intro, running, lanes, pause and resume, background, home and back.
     [Fact]
     public void ARunStartsWithItsIntroRunsPausesResumesSuspendsAndGoesHome()
     {
@@ -96,7 +96,7 @@ public class RunTests
         Assert.True(Gui.panelIni.activeSelf && !Game.IsPlaying() && finishes == 2);
     }
 
-    // Job 9: consumables in a run, taken once the panel is closed and the countdown is over.
+    // Consumables in a run, taken once the panel is closed and the countdown is over.
     [Fact]
     public void ConsumablesAreTakenWhenTheRunGoesOnAndDoTheirWork()
     {
@@ -143,7 +143,7 @@ public class RunTests
         Assert.Equal(0, Run.life);
     }
 
-    // Job 9: in the first run's tutorial the shield is only for its step's second half, and free.
+    // In the first run's tutorial the shield is only for its step's second half, and free.
     [Fact]
     public void TheTutorialGivesAFreeShieldOnlyAtItsStepAndEndsByItself()
     {

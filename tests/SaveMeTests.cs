@@ -2,7 +2,7 @@ using AlleTro;
 using UnityEngine;
 using Xunit;
 
-// Job 13: death and save me, through the example's scene.
+// Death and save me, through the example's scene.
 public class SaveMeTests
 {
     static GameController Game { get { return GameController.Instance; } }

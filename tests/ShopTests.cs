@@ -4,7 +4,7 @@ using AlleTro;
 using UnityEngine;
 using Xunit;
 
-// Jobs 4, 5, 6, 8, 9 and 10: the shop, through the example's scene.
+// The shop, through the example's scene.
 public class ShopTests
 {
     static ShopCharacter Shop { get { return ShopCharacter.instance; } }
@@ -39,7 +39,7 @@ public class ShopTests
         }
     }
 
-    // Job 4: bikes. The bike tab's names and prices; buy on the centred card selects, buys or asks.
+    // Bikes. The bike tab's names and prices; buy on the centred card selects, buys or asks.
     [Fact]
     public void BikeTabShowsPricesAndBuyingSelectsUnlocksOrAsksForAPack()
     {
@@ -86,7 +86,7 @@ public class ShopTests
         Assert.Equal(0, GameData.LoadSelectPlayer());
     }
 
-    // Job 5: skins. The same on the skin tab; the skin's texture goes on the shared material.
+    // Skins. The same on the skin tab; the skin's texture goes on the shared material.
     [Fact]
     public void SkinTabShowsPricesAndBuyingPutsTheSkinOnTheMaterial()
     {
@@ -120,7 +120,7 @@ public class ShopTests
         Assert.Equal(0, GameData.LoadSelectSkin());
     }
 
-    // Jobs 4 and 5: no run starts while the selected bike or skin is locked (e.g. a refunded one).
+    // No run starts while the selected bike or skin is locked (e.g. a refunded one).
     [Fact]
     public void PlayNeedsTheSelectedBikeAndSkinUnlocked()
     {
@@ -141,7 +141,7 @@ public class ShopTests
         return GameAttribute.gameAttribute.isPlaying;
     }
 
-    // Job 4: a price set as a float is charged truncated to whole coins.
+    // A price set as a float is charged truncated to whole coins.
     [Fact]
     public void FloatPriceIsTruncated()
     {
@@ -154,7 +154,7 @@ public class ShopTests
         Assert.Equal(1, GameData.LoadCoin());
     }
 
-    // Job 6: upgrades. Bars lit as the level, the next cost with its icon, the spark; short: the pack dialog.
+    // Upgrades. Bars lit as the level, the next cost with its icon, the spark; short: the pack dialog.
     [Fact]
     public void UpgradeRaisesTheSelectedBikesLevelAndShowsTheNextCost()
     {
@@ -180,7 +180,7 @@ public class ShopTests
         Assert.False(Gui.magnetBars[0].activeSelf || Sparked(Gui.magnetSpark));
     }
 
-    // Job 6: the levels are kept per bike; at the last level the index is clamped: "---" in grey, the
+    // The levels are kept per bike; at the last level the index is clamped: "---" in grey, the
     // button disabled, and a further press charges nothing.
     [Fact]
     public void UpgradeLevelsArePerBikeAndStopAtTheLastLevel()
@@ -214,7 +214,7 @@ public class ShopTests
         Assert.True(Gui.multScoreButton.isEnabled);
     }
 
-    // Job 8: mystery box. Bought, opened in the reward panel, reward added and counted for the mission.
+    // Mystery box. Bought, opened in the reward panel, reward added and counted for the mission.
     [Fact]
     public void BuyBoxTakesThePriceAndOpensTheRewardPanel()
     {
@@ -242,7 +242,7 @@ public class ShopTests
         Assert.True(!Gui.panelReward.activeInHierarchy && GameData.LoadCoin() == 200);
     }
 
-    // Job 8: UseBox's bands. A consumable at its cap passes its band on to the next one; a bike or
+    // UseBox's bands. A consumable at its cap passes its band on to the next one; a bike or
     // skin reward picks only a locked bike or skin that is not sold for real money.
     [Fact]
     public void BoxBandsFallThroughAndUnlockOnlyLockedNonRealMoneyBikesAndSkins()
@@ -274,7 +274,7 @@ public class ShopTests
         Assert.True(skin.amount is > 0 and < 12 && GameData.LoadUnlockSkinBox(skin.amount));
     }
 
-    // Job 9: consumables bought in the shop: price taken, one added and saved, labels, spark; none past the cap.
+    // Consumables bought in the shop: price taken, one added and saved, labels, spark; none past the cap.
     [Fact]
     public void BuyConsumableAddsOneUntilTheCap()
     {
@@ -296,7 +296,7 @@ public class ShopTests
         Assert.All(Gui.shieldAmounts, l => Assert.Equal("" + max, l.text));
     }
 
-    // Job 10: in the editor free coins are given at once and the free box opens at once.
+    // In the editor free coins are given at once and the free box opens at once.
     [Fact]
     public void EditorFreeCoinsAndFreeBox()
     {
@@ -312,7 +312,7 @@ public class ShopTests
         Assert.False(Gui.freeBoxBtt.isEnabled);
     }
 
-    // Job 10: on Android both go through a rewarded ad: the box on the main menu, coins elsewhere;
+    // On Android both go through a rewarded ad: the box on the main menu, coins elsewhere;
     // with no ad to show, the "try again" dialog.
     [Fact]
     public void AndroidFreeCoinsAndFreeBoxComeFromARewardedAd()
@@ -340,7 +340,7 @@ public class ShopTests
         Assert.Equal(0, GameData.LoadCoin());
     }
 
-    // Job 10: the free-box button is enabled only with the count under the maximum and the wait
+    // The free-box button is enabled only with the count under the maximum and the wait
     // passed; the count starts again once the reset time has come (checked at start and on return).
     [Fact]
     public void FreeBoxNeedsACountUnderTheMaximumAndTheWaitPassed()

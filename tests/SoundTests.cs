@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// Job 19: sound and music through SoundManager.
+// Sound and music through SoundManager.
 public class SoundTests
 {
     static SoundManager Sound { get { return SoundManager.Instance; } }

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static AppEventHandler;
 
-// Job 11: store purchases, through the store stand-in (unpaid unless the test sets a purchase).
+// Store purchases, through the store stand-in (unpaid unless the test sets a purchase).
 public class StoreTests
 {
     static ShopCharacter Shop { get { return ShopCharacter.instance; } }
@@ -24,7 +24,7 @@ public class StoreTests
         Assert.True(GUIController.instance.IsPanelSaveMe());
     }
 
-    // Job 11: the real-money buttons ask the store for AppEventHandler's products; unpaid, the
+    // The real-money buttons ask the store for AppEventHandler's products; unpaid, the
     // "billing unavailable" dialog opens, the buying flag is cleared and nothing is given.
     [Fact]
     public void RealMoneyButtonsAskTheStoreWhichAnswersUnpaid()
@@ -58,7 +58,7 @@ public class StoreTests
         Assert.False(Shop.IsPlayerUnlocked(12));
     }
 
-    // Job 11: purchases the test set go through and give what was bought, saved.
+    // Purchases the test set go through and give what was bought, saved.
     [Fact]
     public void PurchasesSetByTheTestAreGiven()
     {
@@ -100,7 +100,7 @@ public class StoreTests
             Assert.Contains("i\t" + line, saved);
     }
 
-    // Job 11: a buck pack bought from the save-me offer (Android, store loaded) pays the revive.
+    // A buck pack bought from the save-me offer (Android, store loaded) pays the revive.
     [Fact]
     public void BuckPackFromTheSaveMeOfferRevives()
     {
@@ -120,7 +120,7 @@ public class StoreTests
         Assert.Equal(Shop.buyBillsAmount[0] - 1, GameData.LoadBill());
     }
 
-    // Job 11: when billing connects, the store's purchases are synced with the saved ones.
+    // When billing connects, the store's purchases are synced with the saved ones.
     [Fact]
     public void StoreSyncGrantsOwnedAndTakesBackWhatIsNoLongerOwned()
     {

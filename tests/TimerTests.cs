@@ -3,7 +3,7 @@ using AlleTro.Timer;
 using UnityEngine;
 using Xunit;
 
-// Job 26: timers, through TimerManager as the game's scripts use it.
+// Timers, through TimerManager as the game's scripts use it.
 public class TimerTests
 {
     [Fact]
