@@ -226,7 +226,7 @@ public class GUICallbacks : MonoBehaviour {
 			// sign-in, but the board is not shown right away.
 			if (AppEventHandler.IsPlayerGameCenterAuthenticated())
 			{
-				AlleTro.Bridge.showLeaderboard("YOUR_LEADERBOARD_ID");
+				AlleTro.Bridge.showLeaderboard(AppEventHandler.LeaderboardId);
 			}
 			else
 			{

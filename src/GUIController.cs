@@ -97,22 +97,22 @@ public partial class GUIController : MonoBehaviour
 								// Entries 12 to 27 are matched by position to their store product
 								// ids. Reordering players or adding real-money players outside
 								// this range needs this list changed too.
-								ShopCharacter.instance.players [12].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.thirdteenplayer");
-								ShopCharacter.instance.players [13].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.fourteenplayer");
-								ShopCharacter.instance.players [14].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.fiveteenplayer");
-								ShopCharacter.instance.players [15].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.sixteenplayer");
-								ShopCharacter.instance.players [16].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.seventeenplayer");
-								ShopCharacter.instance.players [17].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.eighteenplayer");
-								ShopCharacter.instance.players [18].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.nineteenplayer");
-								ShopCharacter.instance.players [19].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyplayer");
-								ShopCharacter.instance.players [20].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyoneplayer");
-								ShopCharacter.instance.players [21].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentytwoplayer");
-								ShopCharacter.instance.players [22].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentythreeplayer");
-								ShopCharacter.instance.players [23].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyfourplayer");
-								ShopCharacter.instance.players [24].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyfiveplayer");
-								ShopCharacter.instance.players [25].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentysixplayer");
-								ShopCharacter.instance.players [26].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentysevenplayer");
-								ShopCharacter.instance.players [27].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyeightplayer");
+								ShopCharacter.instance.players [12].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player13Id);
+								ShopCharacter.instance.players [13].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player14Id);
+								ShopCharacter.instance.players [14].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player15Id);
+								ShopCharacter.instance.players [15].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player16Id);
+								ShopCharacter.instance.players [16].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player17Id);
+								ShopCharacter.instance.players [17].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player18Id);
+								ShopCharacter.instance.players [18].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player19Id);
+								ShopCharacter.instance.players [19].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player20Id);
+								ShopCharacter.instance.players [20].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player21Id);
+								ShopCharacter.instance.players [21].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player22Id);
+								ShopCharacter.instance.players [22].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player23Id);
+								ShopCharacter.instance.players [23].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player24Id);
+								ShopCharacter.instance.players [24].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player25Id);
+								ShopCharacter.instance.players [25].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player26Id);
+								ShopCharacter.instance.players [26].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player27Id);
+								ShopCharacter.instance.players [27].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Player28Id);
 						} else {
 								// This only starts a store load; this call still shows the buy
 								// text. Prices appear on a later call once IsStoreLoaded is true.
@@ -159,22 +159,22 @@ public partial class GUIController : MonoBehaviour
 				// GET LOCAL PRICE PRODUCT FOR ANDROID AND IOS
 				if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
 						if (Bridge.IsStoreLoaded && Bridge.IsConnected) { // CHECK IF PRODUCTS ARE LOADED
-								ShopCharacter.instance.skins [12].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.thirdteenskin");
-								ShopCharacter.instance.skins [13].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.fourteenskin");
-								ShopCharacter.instance.skins [14].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.fiveteenskin");
-								ShopCharacter.instance.skins [15].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.sixteenskin");
-								ShopCharacter.instance.skins [16].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.seventeenskin");
-								ShopCharacter.instance.skins [17].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.eighteenskin");
-								ShopCharacter.instance.skins [18].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.nineteenskin");
-								ShopCharacter.instance.skins [19].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyskin");
-								ShopCharacter.instance.skins [20].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyoneskin");
-								ShopCharacter.instance.skins [21].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentytwoskin");
-								ShopCharacter.instance.skins [22].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentythreeskin");
-								ShopCharacter.instance.skins [23].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyfourskin");
-								ShopCharacter.instance.skins [24].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyfiveskin");
-								ShopCharacter.instance.skins [25].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentysixskin");
-								ShopCharacter.instance.skins [26].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentysevenskin");
-								ShopCharacter.instance.skins [27].priceText = Bridge.getProductLocalizedPrice ("com.calvonia.dirtbikesurvival.twentyeightskin");
+								ShopCharacter.instance.skins [12].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin13Id);
+								ShopCharacter.instance.skins [13].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin14Id);
+								ShopCharacter.instance.skins [14].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin15Id);
+								ShopCharacter.instance.skins [15].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin16Id);
+								ShopCharacter.instance.skins [16].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin17Id);
+								ShopCharacter.instance.skins [17].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin18Id);
+								ShopCharacter.instance.skins [18].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin19Id);
+								ShopCharacter.instance.skins [19].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin20Id);
+								ShopCharacter.instance.skins [20].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin21Id);
+								ShopCharacter.instance.skins [21].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin22Id);
+								ShopCharacter.instance.skins [22].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin23Id);
+								ShopCharacter.instance.skins [23].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin24Id);
+								ShopCharacter.instance.skins [24].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin25Id);
+								ShopCharacter.instance.skins [25].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin26Id);
+								ShopCharacter.instance.skins [26].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin27Id);
+								ShopCharacter.instance.skins [27].priceText = Bridge.getProductLocalizedPrice (AppEventHandler.Skin28Id);
 						} else {
 								Bridge.loadStore ();
 

@@ -909,7 +909,7 @@ public class ShopCharacter : MonoBehaviour
         // k0 is the shortfall shown to the player. For example, a price of 1000 with 300 coins
         // owned gives k0 = 700.
         int k0 = price - GameData.LoadCoin();
-        string[] productNames = new string[] {  "com.calvonia.dirtbikesurvival.stackofcoins", "com.calvonia.dirtbikesurvival.pileofcoins", "com.calvonia.dirtbikesurvival.vaultofcoins", "com.calvonia.dirtbikesurvival.mountainofcoins" }; 
+        string[] productNames = new string[] {  AppEventHandler.StackOfCoinsId, AppEventHandler.PileOfCoinsId, AppEventHandler.VaultOfCoinsId, AppEventHandler.SafeOfCoinsId }; 
         // The first pack, in array order, whose amount covers the price is offered. buyCoinsAmount
         // entries are matched by index to productNames, so the array must not have more than four
         // entries. If no pack covers the price, no dialog is shown.
@@ -943,7 +943,7 @@ public class ShopCharacter : MonoBehaviour
         // Same flow as AskForCoinsPackage, but for bucks. buyBillsAmount is matched by index to
         // the four product ids below.
         int k0 = price - GameData.LoadBill();
-        string[] productNames = new string[] { "com.calvonia.dirtbikesurvival.bunchofbucks", "com.calvonia.dirtbikesurvival.heapofbucks", "com.calvonia.dirtbikesurvival.crateofbucks", "com.calvonia.dirtbikesurvival.mountainofbills" }; 
+        string[] productNames = new string[] { AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId, AppEventHandler.SafeOfNutsId }; 
         for (int i = 0; i < buyBillsAmount.Length; i++)
         {
             if (GameData.LoadBill() + buyBillsAmount[i] >= price)
@@ -1810,15 +1810,15 @@ public class ShopCharacter : MonoBehaviour
     /// </summary>
     public void BuyPack(string packId)
     {
-        if (packId == "com.calvonia.dirtbikesurvival.pack_01")
+        if (packId == AppEventHandler.PackIniId)
         {
             BuyPackIni();
         }
-        else if (packId == "com.calvonia.dirtbikesurvival.pack02")
+        else if (packId == AppEventHandler.PackSkinsId)
         {
             BuyPackUnlockAllSkins();
         }
-        else if (packId == "com.calvonia.dirtbikesurvival.pack03")
+        else if (packId == AppEventHandler.PackCarsId)
         {
             BuyPackUnlockAllCars();
         }
@@ -1830,7 +1830,7 @@ public class ShopCharacter : MonoBehaviour
         AddImpulses(buyPackIniImpulses);
         AddShields(buyPackIniShields);
         AddFullMultiplys(buyPackIniFullMults);
-        bridge.logRealMoneyPurchase("PackIni", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice("com.calvonia.dirtbikesurvival.pack_01"));
+        bridge.logRealMoneyPurchase("PackIni", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice(AppEventHandler.PackIniId));
         GUIController.instance.ShowBanner();
     }
 
@@ -1839,7 +1839,7 @@ public class ShopCharacter : MonoBehaviour
         GameData.SaveUnlockAllSkins(true);
         GameData.SaveToDisk();
         SoundManager.Instance.PlayingSound("BuyClic", false, Vector3.zero);
-        bridge.logRealMoneyPurchase("PackUnlockAllSkins", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice("com.calvonia.dirtbikesurvival.pack02"));
+        bridge.logRealMoneyPurchase("PackUnlockAllSkins", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice(AppEventHandler.PackSkinsId));
         for (int i = 0; i < skins.Length; i++)
         {
             skins[i].isUnLock = true;
@@ -1852,7 +1852,7 @@ public class ShopCharacter : MonoBehaviour
         GameData.SaveUnlockAllCars(true);
         GameData.SaveToDisk();
         SoundManager.Instance.PlayingSound("BuyClic", false, Vector3.zero);
-        bridge.logRealMoneyPurchase("PackUnlockAllCars", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice("com.calvonia.dirtbikesurvival.pack03"));
+        bridge.logRealMoneyPurchase("PackUnlockAllCars", 1, "Banner", AlleTro.Bridge.getProductLocalizedPrice(AppEventHandler.PackCarsId));
         for (int i = 0; i < players.Length; i++)
         {
             players[i].isUnLock = true;
@@ -1865,11 +1865,11 @@ public class ShopCharacter : MonoBehaviour
     /// </summary>
     public void RefundPack(string packId)
     {
-        if (packId == "com.calvonia.dirtbikesurvival.pack02")
+        if (packId == AppEventHandler.PackSkinsId)
         {
             RefundPackUnlockAllSkins();
         }
-        else if (packId == "com.calvonia.dirtbikesurvival.pack03")
+        else if (packId == AppEventHandler.PackCarsId)
         {
             RefundPackUnlockAllCars();
         }
@@ -1915,10 +1915,10 @@ public class ShopCharacter : MonoBehaviour
         int amount = 0;
         string id = string.Empty;
         // An unrecognised packId leaves amount at 0, which credits the smallest coin pack.
-        if (packId == "com.calvonia.dirtbikesurvival.stackofcoins") 		{ amount = 0; id = "StackOfCoins"; } 
-		else if (packId == "com.calvonia.dirtbikesurvival.pileofcoins")  	{ id = "PileOfCoins"; amount = 1; } 
-		else if (packId == "com.calvonia.dirtbikesurvival.vaultofcoins")  	{ id = "VaultOfCoins"; amount = 2; } 
-        else if (packId == "com.calvonia.dirtbikesurvival.mountainofcoins") 	{ id = "SafeOfCoins"; amount = 3; } 
+        if (packId == AppEventHandler.StackOfCoinsId) 		{ amount = 0; id = "StackOfCoins"; } 
+		else if (packId == AppEventHandler.PileOfCoinsId)  	{ id = "PileOfCoins"; amount = 1; } 
+		else if (packId == AppEventHandler.VaultOfCoinsId)  	{ id = "VaultOfCoins"; amount = 2; } 
+        else if (packId == AppEventHandler.SafeOfCoinsId) 	{ id = "SafeOfCoins"; amount = 3; } 
         // amount is an index into buyCoinsAmount, not a coin count.
         bridge.logRealMoneyPurchase("Coins_" + buyCoinsAmount[amount], 1, "CoinsShop", AlleTro.Bridge.getProductLocalizedPrice(packId));
         AddCoins(buyCoinsAmount[amount]);
@@ -1931,10 +1931,10 @@ public class ShopCharacter : MonoBehaviour
         int cant = 0;
         string id = string.Empty;
         // As in BuyPackCoins, an unknown id falls back to index 0, the first bucks pack.
-        if (packId == "com.calvonia.dirtbikesurvival.bunchofbucks") 		{ amount = 0; id = "BunchOfBucks"; } 
-		else if (packId == "com.calvonia.dirtbikesurvival.heapofbucks")  { id = "HeapOfBucks"; amount = 1; } 
-		else if (packId == "com.calvonia.dirtbikesurvival.crateofbucks") { id = "CrateOfBucks"; amount = 2; } 
-        else if (packId == "com.calvonia.dirtbikesurvival.mountainofbills") 	{ id = "SafeOfBucks"; amount = 3; }
+        if (packId == AppEventHandler.BunchOfNutsId) 		{ amount = 0; id = "BunchOfBucks"; } 
+		else if (packId == AppEventHandler.HeapOfNutsId)  { id = "HeapOfBucks"; amount = 1; } 
+		else if (packId == AppEventHandler.CrateOfNutsId) { id = "CrateOfBucks"; amount = 2; } 
+        else if (packId == AppEventHandler.SafeOfNutsId) 	{ id = "SafeOfBucks"; amount = 3; }
         cant = buyBillsAmount[amount];
         bridge.logRealMoneyPurchase("BucksPack" + cant, 1, "BucksShop", AlleTro.Bridge.getProductLocalizedPrice(packId));
         AddBills(cant);
