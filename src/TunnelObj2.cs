@@ -5,20 +5,20 @@ public class TunnelObj2 : MonoBehaviour {
 	public float speed;
 	public GameObject model;
 
-	private Vector3 posIni;
-	private bool enabled;
+	private Vector3 scaleIni;
+	private bool itemActive;
 
 	public void Awake()
 	{
-		// Stores localScale, not position. Enable restores that scale.
-		posIni = transform.localScale;
-		enabled = false;
+		// Enable restores this scale.
+		scaleIni = transform.localScale;
+		itemActive = false;
 		model.SetActive(false);
 	}
 	
 	public void Update () {
 	
-		if(enabled)
+		if(itemActive)
 		{
 			transform.Translate(Vector3.forward * speed * Time.deltaTime, Space.Self);
 		}
@@ -29,15 +29,15 @@ public class TunnelObj2 : MonoBehaviour {
 		// A 3 in 4 chance, since values 0..3 are drawn.
 		if(Random.Range(0,4) < 3)
 		{
-			transform.localScale = posIni;
-			enabled =  true;
+			transform.localScale = scaleIni;
+			itemActive =  true;
 			model.SetActive(true);
 		}
 	}
 
 	public void Disable()
 	{
-		enabled = false;
+		itemActive = false;
 		model.SetActive(false);
 	}
 }

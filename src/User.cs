@@ -46,12 +46,12 @@ public class User
     void generateUserId()
     {
         ParseQuery<ParseObject> query = ParseObject.GetQuery("DevelopmentVersion");
-        query.FindAsync().ContinueWith(gameobject =>
+        query.FindAsync().ContinueWith(task =>
         {
             IEnumerable<ParseObject> versions = null;
             try
             {
-                versions = gameobject.Result;
+                versions = task.Result;
             } catch (Exception) { versions = null; }
 
            id = versions != null && currentVersionIsOnDevelopment(versions) ?
