@@ -887,28 +887,28 @@ public class ShopCharacter : MonoBehaviour
     {
         // The mission index is offset by the first mission of the active group, so missionPrice is
         // indexed across all groups.
-        int mmm = Missions.instance.GetFirstMissionInGroup() + nMission;
-        if (GameData.LoadCoin() >= missionPrice[mmm])
+        int mission = Missions.instance.GetFirstMissionInGroup() + nMission;
+        if (GameData.LoadCoin() >= missionPrice[mission])
         {
-            AddCoins(-missionPrice[mmm]);
-            GameData.SaveMissionDone(mmm, true);
+            AddCoins(-missionPrice[mission]);
+            GameData.SaveMissionDone(mission, true);
             GUIController.instance.UpdateMissions();
             SoundManager.Instance.PlayingSound("BuyClic", false, Vector3.zero);
-            bridge.logSoftCurrencyPurchase("pur_SkipMission_" + (mmm + 1), "Coin_" + missionPrice[mmm], GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Coin));
+            bridge.logSoftCurrencyPurchase("pur_SkipMission_" + (mission + 1), "Coin_" + missionPrice[mission], GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Coin));
             GameData.AddPurchaseOfType(PriceType.Coin);
             GameData.SaveToDisk();
         }
         else
         {
-            AskForCoinsPackage(missionPrice[mmm]);
+            AskForCoinsPackage(missionPrice[mission]);
         }
     }
 
     void AskForCoinsPackage(int price)
     {
-        // k0 is the shortfall shown to the player. For example, a price of 1000 with 300 coins
-        // owned gives k0 = 700.
-        int k0 = price - GameData.LoadCoin();
+        // The shortfall shown to the player. For example, a price of 1000 with 300 coins owned
+        // gives 700.
+        int coinsMissing = price - GameData.LoadCoin();
         string[] productNames = new string[] {  AppEventHandler.StackOfCoinsId, AppEventHandler.PileOfCoinsId, AppEventHandler.VaultOfCoinsId, AppEventHandler.SafeOfCoinsId }; 
         // The first pack, in array order, whose amount covers the price is offered. buyCoinsAmount
         // entries are matched by index to productNames, so the array must not have more than four
@@ -919,7 +919,7 @@ public class ShopCharacter : MonoBehaviour
             {
                 if (AlleTro.Bridge.IsStoreLoaded && AlleTro.Bridge.IsConnected)
                 {
-                    Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_03"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_04") + k0.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_05") + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_06") + buyCoinsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_07") + AlleTro.Bridge.getProductLocalizedPrice(productNames[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_08"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_02"));
+                    Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_03"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_04") + coinsMissing.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_05") + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_06") + buyCoinsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_07") + AlleTro.Bridge.getProductLocalizedPrice(productNames[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_08"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_02"));
                     // The chosen product id is persisted so the dialog callback can buy it later.
                     // The callback itself receives only a bool.
                     GameData.SavePackageToBuy(productNames[i]);
@@ -931,7 +931,7 @@ public class ShopCharacter : MonoBehaviour
                     // When the store is not ready, loading is started and an info dialog is shown
                     // instead. The player has to retry once the store is available.
                     AlleTro.Bridge.loadStore();
-                    Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_15"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_16") + k0.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_17") + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_18"));
+                    Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_15"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_16") + coinsMissing.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_17") + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_18"));
                     break;
                 }
             }
@@ -942,7 +942,7 @@ public class ShopCharacter : MonoBehaviour
     {
         // Same flow as AskForCoinsPackage, but for bucks. buyBillsAmount is matched by index to
         // the four product ids below.
-        int k0 = price - GameData.LoadBill();
+        int billsMissing = price - GameData.LoadBill();
         string[] productNames = new string[] { AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId, AppEventHandler.SafeOfNutsId }; 
         for (int i = 0; i < buyBillsAmount.Length; i++)
         {
@@ -950,7 +950,7 @@ public class ShopCharacter : MonoBehaviour
             {
                 if (AlleTro.Bridge.IsStoreLoaded && AlleTro.Bridge.IsConnected)
                 {
-                    Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_09"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_10") + k0.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_11") + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_12") + buyBillsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_13") + AlleTro.Bridge.getProductLocalizedPrice(productNames[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_14"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_02"));
+                    Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_09"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_10") + billsMissing.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_11") + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_12") + buyBillsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_13") + AlleTro.Bridge.getProductLocalizedPrice(productNames[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_14"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_02"));
                     GameData.SavePackageToBuy(productNames[i]);
                     d.OnComplete += OnBuyMoreCoinsDialogComplete;
                     break;
@@ -958,7 +958,7 @@ public class ShopCharacter : MonoBehaviour
                 else
                 {
                     AlleTro.Bridge.loadStore();
-                    Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_19"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_20") + k0.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_21") + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_22"));
+                    Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_19"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_20") + billsMissing.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_21") + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_22"));
                     break;
                 }
             }
@@ -999,7 +999,7 @@ public class ShopCharacter : MonoBehaviour
                 // asking for a currency pack, even when funds are sufficient.
                 if (players[carIndex].nitroLevel < nitroLevels.Length)
                 {
-                    AddCoins(-(int)nitroLevels[upLevel].price);
+                    AddCoins(-nitroLevels[upLevel].price);
                     players[carIndex].nitroLevel++;
                     GameData.SaveNitroLevel(players[carIndex].nitroLevel, carIndex);
                     GUIController.instance.SetUpgradeItemsCost();
@@ -1020,7 +1020,7 @@ public class ShopCharacter : MonoBehaviour
             {
                 if (players[carIndex].nitroLevel < nitroLevels.Length)
                 {
-                    AddBills(-(int)nitroLevels[upLevel].price);
+                    AddBills(-nitroLevels[upLevel].price);
                     players[carIndex].nitroLevel++;
                     GameData.SaveNitroLevel(players[carIndex].nitroLevel, carIndex);
                     GUIController.instance.SetUpgradeItemsCost();
@@ -1051,7 +1051,7 @@ public class ShopCharacter : MonoBehaviour
             {
                 if (players[carIndex].magnetLevel < magnetLevels.Length)
                 {
-                    AddCoins(-(int)magnetLevels[upLevel].price);
+                    AddCoins(-magnetLevels[upLevel].price);
                     players[carIndex].magnetLevel++;
                     GameData.SaveMagnetLevel(players[carIndex].magnetLevel, carIndex);
                     GUIController.instance.SetUpgradeItemsCost();
@@ -1072,7 +1072,7 @@ public class ShopCharacter : MonoBehaviour
             {
                 if (players[carIndex].magnetLevel < magnetLevels.Length)
                 {
-                    AddBills(-(int)magnetLevels[upLevel].price);
+                    AddBills(-magnetLevels[upLevel].price);
                     players[carIndex].magnetLevel++;
                     GameData.SaveMagnetLevel(players[carIndex].magnetLevel, carIndex);
                     GUIController.instance.SetUpgradeItemsCost();
@@ -1103,7 +1103,7 @@ public class ShopCharacter : MonoBehaviour
             {
                 if (players[carIndex].multScoreLevel < multScoreLevels.Length)
                 {
-                    AddCoins(-(int)multScoreLevels[upLevel].price);
+                    AddCoins(-multScoreLevels[upLevel].price);
                     players[carIndex].multScoreLevel++;
                     GameData.SaveMultScoreLevel(players[carIndex].multScoreLevel, carIndex);
                     GUIController.instance.SetUpgradeItemsCost();
@@ -1124,7 +1124,7 @@ public class ShopCharacter : MonoBehaviour
             {
                 if (players[carIndex].multScoreLevel < multScoreLevels.Length)
                 {
-                    AddBills(-(int)multScoreLevels[upLevel].price);
+                    AddBills(-multScoreLevels[upLevel].price);
                     players[carIndex].multScoreLevel++;
                     GameData.SaveMultScoreLevel(players[carIndex].multScoreLevel, carIndex);
                     GUIController.instance.SetUpgradeItemsCost();
@@ -1148,7 +1148,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (GameData.LoadCoin() >= box.price)
             {
-                AddCoins(-(int)box.price);
+                AddCoins(-box.price);
                 bridge.logSoftCurrencyPurchase("pur_MisterySafe", "Coins_" + box.price, GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Coin));
                 GameData.AddPurchaseOfType(PriceType.Coin);
                 GameData.SaveToDisk();
@@ -1163,7 +1163,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (GameData.LoadBill() >= box.price)
             {
-                AddBills(-(int)box.price);
+                AddBills(-box.price);
                 bridge.logSoftCurrencyPurchase("pur_MisterySafe", "Bucks_" + box.price, GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Buck));
                 GameData.AddPurchaseOfType(PriceType.Buck);
                 GameData.SaveToDisk();
@@ -1401,7 +1401,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (GameData.LoadCoin() >= impulse.price)
             {
-                AddCoins(-(int)impulse.price);
+                AddCoins(-impulse.price);
                 AddImpulses(1);
                 bridge.logSoftCurrencyPurchase("pur_Item_SpeedBoost", "Coins_" + impulse.price, GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Coin));
                 GameData.AddPurchaseOfType(PriceType.Coin);
@@ -1417,7 +1417,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (GameData.LoadBill() >= impulse.price)
             {
-                AddBills(-(int)impulse.price);
+                AddBills(-impulse.price);
                 AddImpulses(1);
                 bridge.logSoftCurrencyPurchase("pur_Item_SpeedBoost", "Bucks_" + impulse.price, GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Buck));
                 GameData.AddPurchaseOfType(PriceType.Buck);
@@ -1509,7 +1509,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (GameData.LoadCoin() >= shield.price)
             {
-                AddCoins(-(int)shield.price);
+                AddCoins(-shield.price);
                 AddShields(1);
                 bridge.logSoftCurrencyPurchase("pur_Item_Shield", "Coins_" + shield.price, GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Coin));
                 GameData.AddPurchaseOfType(PriceType.Coin);
@@ -1525,7 +1525,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (GameData.LoadBill() >= shield.price)
             {
-                AddBills(-(int)shield.price);
+                AddBills(-shield.price);
                 AddShields(1);
                 bridge.logSoftCurrencyPurchase("pur_Item_Shield", "Bucks_" + shield.price, GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Buck));
                 GameData.AddPurchaseOfType(PriceType.Buck);
@@ -1610,7 +1610,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (GameData.LoadCoin() >= fullMultiply.price)
             {
-                AddCoins(-(int)fullMultiply.price);
+                AddCoins(-fullMultiply.price);
                 AddFullMultiplys(1);
                 bridge.logSoftCurrencyPurchase("pur_Item_Multiplier", "Coins_" + fullMultiply.price, GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Coin));
                 GameData.AddPurchaseOfType(PriceType.Coin);
@@ -1626,7 +1626,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (GameData.LoadBill() >= fullMultiply.price)
             {
-                AddBills(-(int)fullMultiply.price);
+                AddBills(-fullMultiply.price);
                 AddFullMultiplys(1);
                 bridge.logSoftCurrencyPurchase("pur_Item_Multiplier", "Bucks_" + fullMultiply.price, GameData.TotalPurchases + "_" + GameData.NumberOfPurchasesOfType(PriceType.Buck));
                 GameData.AddPurchaseOfType(PriceType.Buck);
@@ -1912,30 +1912,27 @@ public class ShopCharacter : MonoBehaviour
     public void BuyPackCoins(string packId)
     {
         SoundManager.Instance.PlayingSound("BuyClic", false, Vector3.zero);
-        int amount = 0;
-        string id = string.Empty;
-        // An unrecognised packId leaves amount at 0, which credits the smallest coin pack.
-        if (packId == AppEventHandler.StackOfCoinsId) 		{ amount = 0; id = "StackOfCoins"; } 
-		else if (packId == AppEventHandler.PileOfCoinsId)  	{ id = "PileOfCoins"; amount = 1; } 
-		else if (packId == AppEventHandler.VaultOfCoinsId)  	{ id = "VaultOfCoins"; amount = 2; } 
-        else if (packId == AppEventHandler.SafeOfCoinsId) 	{ id = "SafeOfCoins"; amount = 3; } 
-        // amount is an index into buyCoinsAmount, not a coin count.
-        bridge.logRealMoneyPurchase("Coins_" + buyCoinsAmount[amount], 1, "CoinsShop", AlleTro.Bridge.getProductLocalizedPrice(packId));
-        AddCoins(buyCoinsAmount[amount]);
+        int packIndex = 0;
+        // An unrecognised packId leaves packIndex at 0, which credits the smallest coin pack.
+        if (packId == AppEventHandler.StackOfCoinsId) 		{ packIndex = 0; } 
+		else if (packId == AppEventHandler.PileOfCoinsId)  	{ packIndex = 1; } 
+		else if (packId == AppEventHandler.VaultOfCoinsId)  	{ packIndex = 2; } 
+        else if (packId == AppEventHandler.SafeOfCoinsId) 	{ packIndex = 3; } 
+        bridge.logRealMoneyPurchase("Coins_" + buyCoinsAmount[packIndex], 1, "CoinsShop", AlleTro.Bridge.getProductLocalizedPrice(packId));
+        AddCoins(buyCoinsAmount[packIndex]);
     }
     
 	public void BuyPackBills(string packId)
     {
         SoundManager.Instance.PlayingSound("BuyClic", false, Vector3.zero);
-        int amount = 0;
+        int packIndex = 0;
         int cant = 0;
-        string id = string.Empty;
         // As in BuyPackCoins, an unknown id falls back to index 0, the first bucks pack.
-        if (packId == AppEventHandler.BunchOfNutsId) 		{ amount = 0; id = "BunchOfBucks"; } 
-		else if (packId == AppEventHandler.HeapOfNutsId)  { id = "HeapOfBucks"; amount = 1; } 
-		else if (packId == AppEventHandler.CrateOfNutsId) { id = "CrateOfBucks"; amount = 2; } 
-        else if (packId == AppEventHandler.SafeOfNutsId) 	{ id = "SafeOfBucks"; amount = 3; }
-        cant = buyBillsAmount[amount];
+        if (packId == AppEventHandler.BunchOfNutsId) 		{ packIndex = 0; } 
+		else if (packId == AppEventHandler.HeapOfNutsId)  { packIndex = 1; } 
+		else if (packId == AppEventHandler.CrateOfNutsId) { packIndex = 2; } 
+        else if (packId == AppEventHandler.SafeOfNutsId) 	{ packIndex = 3; }
+        cant = buyBillsAmount[packIndex];
         bridge.logRealMoneyPurchase("BucksPack" + cant, 1, "BucksShop", AlleTro.Bridge.getProductLocalizedPrice(packId));
         AddBills(cant);
         // When the bucks were bought from the save-me prompt and the player is still dead mid-run,
@@ -1975,7 +1972,7 @@ public class ShopCharacter : MonoBehaviour
                 // When no ad is ready, a fetch is started and the player is told to try again. No
                 // reward is given on this call.
                 AlleTro.Bridge.fetchHZIncentivizedAd("free-coins");
-                Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
+                Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
             }
         }
         else
@@ -1997,7 +1994,7 @@ public class ShopCharacter : MonoBehaviour
             else
             {
                 AlleTro.Bridge.fetchHZIncentivizedAd("free-box");
-                Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
+                Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
             }
         }
         else
@@ -2079,7 +2076,7 @@ public class ShopCharacter : MonoBehaviour
             else
             {
                 AlleTro.Bridge.fetchHZIncentivizedAd("save-me");
-                Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
+                Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
             }
         }
         else
@@ -2136,7 +2133,7 @@ public class ShopCharacter : MonoBehaviour
         for (int i = 0; i < players.Length; i++)
         {
             Controller controller = players[i].player.GetComponent<Controller>();
-            controller.GetComponent<Controller>().EnablePilot();
+            controller.EnablePilot();
         }
     }
 
@@ -2145,20 +2142,20 @@ public class ShopCharacter : MonoBehaviour
         for (int i = 0; i < players.Length; i++)
         {
             Controller controller = players[i].player.GetComponent<Controller>();
-            controller.GetComponent<Controller>().DisablePilot();
+            controller.DisablePilot();
         }
     }
 
     public void EnablePilot(int i)
     {
         Controller controller = players[i].player.GetComponent<Controller>();
-        controller.GetComponent<Controller>().EnablePilot();
+        controller.EnablePilot();
     }
 
     public void DisablePilot(int i)
     {
         Controller controller = players[i].player.GetComponent<Controller>();
-        controller.GetComponent<Controller>().DisablePilot();
+        controller.DisablePilot();
     }
 
     public void ShowSidewalksBehind()
@@ -2213,31 +2210,31 @@ public class ShopCharacter : MonoBehaviour
     /// </summary>
     void PlayerHeadLights()
     {
-        Controller prefab = players[carIndex].player.GetComponent<Controller>();
+        Controller controller = players[carIndex].player.GetComponent<Controller>();
         if (headLightsOn)
         {
-            if ((Time.time - headLightsTime) > prefab.headLightsOn)
+            if ((Time.time - headLightsTime) > controller.headLightsOn)
             {
-                prefab.TurnHeadLightsOff();
+                controller.TurnHeadLightsOff();
                 headLightsOn = false;
                 headLightsTime = Time.time;
             }
             else
             {
-                prefab.TurnHeadLightsOn();
+                controller.TurnHeadLightsOn();
             }
         }
         else
         {
-            if ((Time.time - headLightsTime) > prefab.headLightsOff)
+            if ((Time.time - headLightsTime) > controller.headLightsOff)
             {
-                prefab.TurnHeadLightsOn();
+                controller.TurnHeadLightsOn();
                 headLightsOn = true;
                 headLightsTime = Time.time;
             }
             else
             {
-                prefab.TurnHeadLightsOff();
+                controller.TurnHeadLightsOff();
             }
         }
     }
