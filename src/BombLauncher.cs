@@ -154,6 +154,6 @@ public abstract class BombLauncher : MonoBehaviour
         Ray ray = new Ray( transform.position, Vector3.down );
         RaycastHit hit;
         // Checks 10 units straight down for the avoidObjects layers only.
-        return Physics.Raycast( ray, out hit, 10f, (int)avoidObjects );
+        return Physics.Raycast( ray, out hit, 10f, avoidObjects );
     }
 }

@@ -47,7 +47,6 @@ public class BomberBossBehaviour : BossBehaviour
 		movementController = GetComponent<MovementController>();
         timerManager = TimerManager.Instance;
         bombLauncher = GetComponent<BombLauncher>();
-        timerManager = TimerManager.Instance;
         perception = GetComponent<EnemyPerception>();
     }
 
@@ -142,7 +141,7 @@ public class BomberBossBehaviour : BossBehaviour
 
     protected virtual void setReward()
     {
-        GameObject reward = Instantiate( rewardPrefab, transform.position, transform.localRotation ) as GameObject;
+        Instantiate( rewardPrefab, transform.position, transform.localRotation );
     }
 	
 	protected void initMovementController ()

@@ -24,7 +24,7 @@ public class HelicopterBomberBossBehaviour : BomberBossBehaviour
 
     protected override void setReward()
     {
-        GameObject reward = Instantiate( rewardPrefab, transform.position, transform.localRotation ) as GameObject;
+        GameObject reward = Instantiate( rewardPrefab, transform.position, transform.localRotation );
 
         // Hidden while it is moved, then shown again at ground height.
         reward.SetActive( false );

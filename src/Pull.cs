@@ -53,7 +53,7 @@ public class Pull : MonoBehaviour
 
     GameObject instantiatePrefab()
     {
-        GameObject obj = Object.Instantiate(prefab.gameObject) as GameObject;
+        GameObject obj = Object.Instantiate(prefab);
         // Each instance gets a PullObject whose event deactivates it, returning it to the pool.
         obj.AddComponent<PullObject>();
         obj.GetComponent<PullObject>().OnObjectBecameInvisible += OnPullObjectBecameInvisible; 
