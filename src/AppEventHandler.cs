@@ -14,10 +14,10 @@ public class AppEventHandler : MonoBehaviour
     public const string PileOfCoinsId = "com.calvonia.dirtbikesurvival.pileofcoins";
     public const string VaultOfCoinsId = "com.calvonia.dirtbikesurvival.vaultofcoins";
     public const string SafeOfCoinsId = "com.calvonia.dirtbikesurvival.mountainofcoins";
-    public const string BunchOfNutsId = "com.calvonia.dirtbikesurvival.bunchofbucks";
-    public const string HeapOfNutsId = "com.calvonia.dirtbikesurvival.heapofbucks";
-    public const string CrateOfNutsId = "com.calvonia.dirtbikesurvival.crateofbucks";
-    public const string SafeOfNutsId = "com.calvonia.dirtbikesurvival.mountainofbills";
+    public const string BunchOfBucksId = "com.calvonia.dirtbikesurvival.bunchofbucks";
+    public const string HeapOfBucksId = "com.calvonia.dirtbikesurvival.heapofbucks";
+    public const string CrateOfBucksId = "com.calvonia.dirtbikesurvival.crateofbucks";
+    public const string SafeOfBucksId = "com.calvonia.dirtbikesurvival.mountainofbills";
     public const string Player05Id = "com.calvonia.dirtbikesurvival.fiveplayer";
     public const string Player06Id = "com.calvonia.dirtbikesurvival.sixplayer";
     public const string Player07Id = "com.calvonia.dirtbikesurvival.sevenplayer";
@@ -270,10 +270,10 @@ public class AppEventHandler : MonoBehaviour
         Bridge.addProduct(PileOfCoinsId);
         Bridge.addProduct(VaultOfCoinsId);
         Bridge.addProduct(SafeOfCoinsId);
-        Bridge.addProduct(BunchOfNutsId);
-        Bridge.addProduct(HeapOfNutsId);
-        Bridge.addProduct(CrateOfNutsId);
-        Bridge.addProduct(SafeOfNutsId);
+        Bridge.addProduct(BunchOfBucksId);
+        Bridge.addProduct(HeapOfBucksId);
+        Bridge.addProduct(CrateOfBucksId);
+        Bridge.addProduct(SafeOfBucksId);
         Bridge.addProduct(Player05Id);
         Bridge.addProduct(Player06Id);
         Bridge.addProduct(Player07Id);
@@ -543,9 +543,9 @@ public class AppEventHandler : MonoBehaviour
         }
         else
         {
-            if (((error == "ON_BILLING_SETUP_FINISHED") || (error == "BILLINGHELPERR_USER_CANCELLED")) && GameData.LoadBuyingNutsFromSaveMe())
+            if (((error == "ON_BILLING_SETUP_FINISHED") || (error == "BILLINGHELPERR_USER_CANCELLED")) && GameData.LoadBuyingBucksFromSaveMe())
             {
-                GameData.SaveBuyingNutsFromSaveMe(false);
+                GameData.SaveBuyingBucksFromSaveMe(false);
                 GameController.Instance.ResetSaveMe();
             }
             else if (error == "BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE")
@@ -650,10 +650,10 @@ public class AppEventHandler : MonoBehaviour
             case PileOfCoinsId:
             case VaultOfCoinsId:
             case SafeOfCoinsId:
-            case BunchOfNutsId:
-            case HeapOfNutsId:
-            case CrateOfNutsId:
-            case SafeOfNutsId:
+            case BunchOfBucksId:
+            case HeapOfBucksId:
+            case CrateOfBucksId:
+            case SafeOfBucksId:
                 Bridge.Consume(packId);
                 break;
         }
@@ -667,9 +667,9 @@ public class AppEventHandler : MonoBehaviour
         }
         else
         {
-            if (((error == "ON_BILLING_SETUP_FINISHED") || (error == "BILLINGHELPERR_USER_CANCELLED")) && GameData.LoadBuyingNutsFromSaveMe())
+            if (((error == "ON_BILLING_SETUP_FINISHED") || (error == "BILLINGHELPERR_USER_CANCELLED")) && GameData.LoadBuyingBucksFromSaveMe())
             {
-                GameData.SaveBuyingNutsFromSaveMe(false);
+                GameData.SaveBuyingBucksFromSaveMe(false);
                 GameController.Instance.ResetSaveMe();
             }
             else if (error == "BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE")
@@ -710,10 +710,10 @@ public class AppEventHandler : MonoBehaviour
                 ShopCharacter.instance.buying = false;
                 break;
             
-            case BunchOfNutsId:
-            case HeapOfNutsId:
-            case CrateOfNutsId:
-            case SafeOfNutsId:                
+            case BunchOfBucksId:
+            case HeapOfBucksId:
+            case CrateOfBucksId:
+            case SafeOfBucksId:                
                 ShopCharacter.instance.BuyPackBills (packId);
                 ShopCharacter.instance.buying = false;
                 break;
@@ -772,24 +772,24 @@ public class AppEventHandler : MonoBehaviour
             Bridge.Consume(SafeOfCoinsId);
         }
 
-        if (Bridge.IsProductPurchased(BunchOfNutsId))
+        if (Bridge.IsProductPurchased(BunchOfBucksId))
         {
-            Bridge.Consume(BunchOfNutsId);
+            Bridge.Consume(BunchOfBucksId);
         }
 
-        if (Bridge.IsProductPurchased(HeapOfNutsId))
+        if (Bridge.IsProductPurchased(HeapOfBucksId))
         {
-            Bridge.Consume(HeapOfNutsId);
+            Bridge.Consume(HeapOfBucksId);
         }
 
-        if (Bridge.IsProductPurchased(CrateOfNutsId))
+        if (Bridge.IsProductPurchased(CrateOfBucksId))
         {
-            Bridge.Consume(CrateOfNutsId);
+            Bridge.Consume(CrateOfBucksId);
         }
 
-        if (Bridge.IsProductPurchased(SafeOfNutsId))
+        if (Bridge.IsProductPurchased(SafeOfBucksId))
         {
-            Bridge.Consume(SafeOfNutsId);
+            Bridge.Consume(SafeOfBucksId);
         }
 
         if (Bridge.IsProductPurchased(PackIniId))
@@ -1404,9 +1404,9 @@ public class AppEventHandler : MonoBehaviour
 
     void OnCompleteMessage(bool result)
     {
-        if (GameData.LoadBuyingNutsFromSaveMe())
+        if (GameData.LoadBuyingBucksFromSaveMe())
         {
-            GameData.SaveBuyingNutsFromSaveMe(false);
+            GameData.SaveBuyingBucksFromSaveMe(false);
             GameController.Instance.ResetSaveMe();
         }
     }

@@ -394,7 +394,7 @@ public class GUICallbacks : MonoBehaviour {
 				int billFalta = GameController.Instance.GetSaveMeCost() - bills;
 				// Order must match ShopCharacter.buyBillsAmount, since index i links a pack id to
 				// its amount.
-				string[] productsBills = {AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId};
+				string[] productsBills = {AppEventHandler.BunchOfBucksId, AppEventHandler.HeapOfBucksId, AppEventHandler.CrateOfBucksId};
 				// Offers the first pack, in array order, that covers the shortfall. The break
 				// leaves at most one dialog. If no pack covers it, no dialog appears and the
 				// countdown stays paused.
@@ -450,7 +450,7 @@ public class GUICallbacks : MonoBehaviour {
 			ShopCharacter.instance.buying = true;
 			// Marks the purchase as coming from the revive offer, so the purchase result can be
 			// routed back to it.
-			GameData.SaveBuyingNutsFromSaveMe(true);
+			GameData.SaveBuyingBucksFromSaveMe(true);
 			AlleTro.Bridge.buyProduct (GameData.LoadPackageToBuy());
 		}
 		else
@@ -527,19 +527,19 @@ public class GUICallbacks : MonoBehaviour {
 			ShopCharacter.instance.buying = true;
 			if (UIButton.current.gameObject == GUIController.instance.buyBillsButtons[0])
 			{
-				AlleTro.Bridge.buyProduct (AppEventHandler.BunchOfNutsId);
+				AlleTro.Bridge.buyProduct (AppEventHandler.BunchOfBucksId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyBillsButtons[1])
 			{
-				AlleTro.Bridge.buyProduct (AppEventHandler.HeapOfNutsId);
+				AlleTro.Bridge.buyProduct (AppEventHandler.HeapOfBucksId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyBillsButtons[2])
 			{
-				AlleTro.Bridge.buyProduct (AppEventHandler.CrateOfNutsId);
+				AlleTro.Bridge.buyProduct (AppEventHandler.CrateOfBucksId);
 			}
 			else if (UIButton.current.gameObject == GUIController.instance.buyBillsButtons[3])
 			{
-				AlleTro.Bridge.buyProduct (AppEventHandler.SafeOfNutsId);
+				AlleTro.Bridge.buyProduct (AppEventHandler.SafeOfBucksId);
 			}
 		}
 	}

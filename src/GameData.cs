@@ -85,8 +85,8 @@ public static class GameData
     public static void SaveCoinsx2(bool coinsx2) { SetBool("Coinsx2", coinsx2); }
     public static string LoadPackageToBuy() { return PlayerPrefs.GetString("PackageToBuy", string.Empty); }
     public static void SavePackageToBuy(string productId) { PlayerPrefs.SetString("PackageToBuy", productId); }
-    public static bool LoadBuyingNutsFromSaveMe() { return GetBool("BuyingNutsFromSaveMe", false); }
-    public static void SaveBuyingNutsFromSaveMe(bool buying) { SetBool("BuyingNutsFromSaveMe", buying); }
+    public static bool LoadBuyingBucksFromSaveMe() { return GetBool("BuyingNutsFromSaveMe", false); }
+    public static void SaveBuyingBucksFromSaveMe(bool buying) { SetBool("BuyingNutsFromSaveMe", buying); }
 
     // PURCHASES BY PRICE TYPE
     public static int NumberOfPurchasesOfType(ShopCharacter.PriceType type) { return PlayerPrefs.GetInt("Purchases" + type, 0); }

@@ -943,7 +943,7 @@ public class ShopCharacter : MonoBehaviour
         // Same flow as AskForCoinsPackage, but for bucks. buyBillsAmount is matched by index to
         // the four product ids below.
         int billsMissing = price - GameData.LoadBill();
-        string[] productNames = new string[] { AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId, AppEventHandler.SafeOfNutsId }; 
+        string[] productNames = new string[] { AppEventHandler.BunchOfBucksId, AppEventHandler.HeapOfBucksId, AppEventHandler.CrateOfBucksId, AppEventHandler.SafeOfBucksId }; 
         for (int i = 0; i < buyBillsAmount.Length; i++)
         {
             if (GameData.LoadBill() + buyBillsAmount[i] >= price)
@@ -1928,18 +1928,18 @@ public class ShopCharacter : MonoBehaviour
         int packIndex = 0;
         int cant = 0;
         // As in BuyPackCoins, an unknown id falls back to index 0, the first bucks pack.
-        if (packId == AppEventHandler.BunchOfNutsId) 		{ packIndex = 0; } 
-		else if (packId == AppEventHandler.HeapOfNutsId)  { packIndex = 1; } 
-		else if (packId == AppEventHandler.CrateOfNutsId) { packIndex = 2; } 
-        else if (packId == AppEventHandler.SafeOfNutsId) 	{ packIndex = 3; }
+        if (packId == AppEventHandler.BunchOfBucksId) 		{ packIndex = 0; } 
+		else if (packId == AppEventHandler.HeapOfBucksId)  { packIndex = 1; } 
+		else if (packId == AppEventHandler.CrateOfBucksId) { packIndex = 2; } 
+        else if (packId == AppEventHandler.SafeOfBucksId) 	{ packIndex = 3; }
         cant = buyBillsAmount[packIndex];
         bridge.logRealMoneyPurchase("BucksPack" + cant, 1, "BucksShop", AlleTro.Bridge.getProductLocalizedPrice(packId));
         AddBills(cant);
         // When the bucks were bought from the save-me prompt and the player is still dead mid-run,
         // the save-me is resumed automatically.
-        if (GameData.LoadBuyingNutsFromSaveMe())
+        if (GameData.LoadBuyingBucksFromSaveMe())
         {
-            GameData.SaveBuyingNutsFromSaveMe(false);
+            GameData.SaveBuyingBucksFromSaveMe(false);
             if (GameController.Instance.IsPlaying() && GameAttribute.gameAttribute.life <= 0)
             {
                 // Invoke finds the method by name, so renaming DoSaveMe breaks this call silently.

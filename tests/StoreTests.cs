@@ -34,7 +34,7 @@ public class StoreTests
             "OnClickMMNoAds", null, NoAdsId, "OnClickPack", "BannersBtt3", PackCarsId, "OnClickOpenPlayer", null, null,
             "OnClickMMBuyCar", "CarCard13", Player13Id, "OnClickOpenPlayerSkin", null, null, "OnClickMMBuySkin", "SkinCard28", Skin28Id,
             "OnClickOpenShop", null, null, "OnClickPackCoins", "BuyCoinsButtons1", StackOfCoinsId, "OnClickPackCoins", "BuyCoinsButtons4", SafeOfCoinsId,
-            "OnClickOpenShopBills", null, null, "OnClickPackBills", "BuyBillsButtons2", HeapOfNutsId, "OnClickPackBills", "BuyBillsButtons4", SafeOfNutsId,
+            "OnClickOpenShopBills", null, null, "OnClickPackBills", "BuyBillsButtons2", HeapOfBucksId, "OnClickPackBills", "BuyBillsButtons4", SafeOfBucksId,
         };
         for (int i = 0; i < presses.Length; i += 3)
         {
@@ -63,7 +63,7 @@ public class StoreTests
     public void PurchasesSetByTheTestAreGiven()
     {
         Play.Start();
-        foreach (string id in new[] { PileOfCoinsId, CrateOfNutsId, Player20Id, Skin15Id, NoAdsId, DoubleCoinsId, PackIniId, PackSkinsId })
+        foreach (string id in new[] { PileOfCoinsId, CrateOfBucksId, Player20Id, Skin15Id, NoAdsId, DoubleCoinsId, PackIniId, PackSkinsId })
             Bridge.SetProductPurchasedForTest(id, true);
         Bridge.SetProductPriceForTest(PackSkinsId, "1,99 €");
         Bridge.SetProductPriceForTest(PackCarsId, "2,99 €");
@@ -74,7 +74,7 @@ public class StoreTests
         Play.Press("OnClickOpenShop");
         Buy("OnClickPackCoins", "BuyCoinsButtons2", PileOfCoinsId);
         Play.Press("OnClickOpenShopBills");
-        Buy("OnClickPackBills", "BuyBillsButtons3", CrateOfNutsId);
+        Buy("OnClickPackBills", "BuyBillsButtons3", CrateOfBucksId);
         Play.Press("OnClickOpenPlayer");
         Buy("OnClickMMBuyCar", "CarCard20", Player20Id);
         Play.Press("OnClickOpenPlayerSkin");
@@ -106,17 +106,17 @@ public class StoreTests
     {
         Play.Start(platform: RuntimePlatform.Android);
         Bridge.LoadStoreForTest();
-        Bridge.SetProductPriceForTest(BunchOfNutsId, "0,99 €");
+        Bridge.SetProductPriceForTest(BunchOfBucksId, "0,99 €");
         Die();
 
         Play.Press("OnClickGPSaveMe");
         Assert.Contains("0,99 €", Dialog.Current.Message);
         Dialog.Current.Answer(true);
-        Assert.Equal("buyProduct " + BunchOfNutsId, Bridge.Requests.FindLast(r => r.StartsWith("buyProduct")));
+        Assert.Equal("buyProduct " + BunchOfBucksId, Bridge.Requests.FindLast(r => r.StartsWith("buyProduct")));
         Engine.RunSeconds(0.3f);
 
         Assert.Equal(1, GameAttribute.gameAttribute.life);
-        Assert.False(GUIController.instance.IsPanelSaveMe() || GameData.LoadBuyingNutsFromSaveMe());
+        Assert.False(GUIController.instance.IsPanelSaveMe() || GameData.LoadBuyingBucksFromSaveMe());
         Assert.Equal(Shop.buyBillsAmount[0] - 1, GameData.LoadBill());
     }
 
@@ -193,11 +193,11 @@ public class StoreTests
         {
             Engine.RunSeconds(2.5f);
             GameController.Instance.PauseSaveMeCountDown();
-            GameData.SaveBuyingNutsFromSaveMe(true);
+            GameData.SaveBuyingBucksFromSaveMe(true);
             Assert.Equal("3", GUIController.instance.saveMeTime.text);
             fail(error);
             Assert.Equal("5", GUIController.instance.saveMeTime.text);
-            Assert.False(GameData.LoadBuyingNutsFromSaveMe());
+            Assert.False(GameData.LoadBuyingBucksFromSaveMe());
         }
     }
 }
